@@ -1,0 +1,11 @@
+namespace SolriTor.Operation
+{
+    /// <summary>
+    /// AddDSelectorItem is 0, so it is the default of an unset field.
+    /// </summary>
+    public enum DSelectorItemOperationType
+    {
+        AddDSelectorItem,
+        RemoveDSelectorItem
+    }
+}

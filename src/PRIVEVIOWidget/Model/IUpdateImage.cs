@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace SolriTor.PRIVEVIOWidget.Model
+{
+    public interface IUpdateImage
+    {
+        void UpdateImage();
+    }
+}

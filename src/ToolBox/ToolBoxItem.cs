@@ -1,0 +1,101 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using SolriTor.Operation;
+using SolriTor.PRIVEVIOWidget.Model;
+using static System.Windows.FrameworkElement;
+using DW = System.Windows.DragDrop;
+using M = System.Windows.Input.Mouse;
+using MB = System.Windows.Input.MouseButtonEventArgs;
+using MBS = System.Windows.Input.MouseButtonState;
+using ME = System.Windows.Input.MouseEventArgs;
+using DD = System.Windows.DragDropEffects;
+
+namespace SolriTor.ToolBox
+{
+    public class ToolBoxItemData
+    {
+        public string ItemName { get; set; }
+        public string ItemIconSource { get; set; }
+    }
+
+    public class ToolBoxItem : ContentControl
+    {
+        /// <summary>
+        /// Null means no drag is pending. Any mouse press sets it, and it is cleared whenever the
+        /// left button is up during a move.
+        /// </summary>
+        private Point? dragStartPoint = null;
+
+        static ToolBoxItem()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ToolBoxItem), new FrameworkPropertyMetadata(typeof(ToolBoxItem)));
+        }
+
+        /// <summary>
+        /// Makes WPF look up the ToolBoxItem style rather than the ContentControl style.
+        /// </summary>
+        protected override void OnPreviewMouseDown(MB e)
+        {
+            base.OnPreviewMouseDown(e);
+            dragStartPoint = new Point?(e.GetPosition(this));
+        }
+
+        protected override void OnMouseMove(ME e)
+        {
+            base.OnMouseMove(e);
+            if (e.LeftButton != MBS.Pressed)
+                dragStartPoint = new Point?();
+
+            if (!dragStartPoint.HasValue)
+                return;
+
+            Point position = e.GetPosition((IInputElement)this);
+            // The drag starts once the pointer has moved at least the system drag distance on
+            // either axis from the press point.
+            if (SystemParameters.MinimumHorizontalDragDistance <= Math.Abs(position.X - dragStartPoint.Value.X) || SystemParameters.MinimumVerticalDragDistance <= Math.Abs(position.Y - dragStartPoint.Value.Y))
+            {
+                // Content must be a ToolBoxItemData. ItemName must exactly match a WidgetType
+                // name, or Enum.Parse throws.
+                var data = this.Content as ToolBoxItemData;
+
+                DragObject drag = new DragObject();
+                drag.TypeString = data.ItemName;
+                // These sizes are the default width and height a dropped widget takes. Any type
+                // not listed gets 80 by 30.
+                switch ((WidgetType)Enum.Parse(typeof(WidgetType), drag.TypeString))
+                {
+                    case WidgetType.Image:
+                        drag.DesiredSize = new Size(100, 100);
+                        break;
+                    case WidgetType.TabView:
+                        drag.DesiredSize = new Size(100, 100);
+                        break;
+                    case WidgetType.Page:
+                        drag.DesiredSize = new Size(200, 300);
+                        break;
+                    case WidgetType.Win:
+                        drag.DesiredSize = new Size(150, 150);
+                        break;
+                    case WidgetType.SeekBar:
+                        drag.DesiredSize = new Size(150, 20);
+                        break;
+                    case WidgetType.ImageSeekBar:
+                        drag.DesiredSize = new Size(150, 150);
+                        break;
+                    case WidgetType.Switch:
+                        drag.DesiredSize = new Size(70, 40);
+                        break;
+                    case WidgetType.Arc:
+                        drag.DesiredSize = new Size(80, 80);
+                        break;
+                    default:
+                        drag.DesiredSize = new Size(80, 30);
+                        break;
+                }
+
+                DW.DoDragDrop(this, drag, DD.Copy);
+            }
+        }
+    }
+}

@@ -7,7 +7,6 @@ using System.Windows.Shapes;
 
 using SolriTor.PRIVEVIOWidget.Widget;
 using SolriTor.UserControls;
-using SolriTor.Util;
 
 namespace SolriTor
 {

@@ -1,5 +1,4 @@
 using SolriTor.PRIVEVIOWidget.Model;
-using SolriTor.UIViewModal.Model;
 
 namespace SolriTor.GUIProject.Manager
 {

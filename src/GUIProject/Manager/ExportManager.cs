@@ -1,4 +1,3 @@
-using SolriTor.Convert;
 using SolriTor.General;
 using SolriTor.GUIProject.Manager.Resources;
 using SolriTor.PRIVEVIOWidget.Model;

@@ -1,12 +1,10 @@
 using SolriTor.General;
 using SolriTor.PRIVEVIOWidget.Model;
 using SolriTor.ToolBox;
-using SolriTor.Utils.Log;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using WpfWidget.DesignedWidget.Models;
 
 namespace SolriTor.GUIProject.Manager
 {

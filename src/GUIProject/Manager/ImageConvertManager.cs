@@ -1,13 +1,11 @@
 using SolriTor.General;
 using SolriTor.PRIVEVIOWidget.Model;
 using SolriTor.Utils;
-using SolriTor.Utils.BitOption;
 using SolriTor.Utils.Xml;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
-using System.Runtime.Remoting.Lifetime;
 
 namespace SolriTor.GUIProject.Manager
 {

@@ -1,4 +1,3 @@
-using SolriTor.ConvertTools.Convert.Image;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 

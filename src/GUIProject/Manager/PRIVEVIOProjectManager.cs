@@ -1,12 +1,8 @@
 using SolriTor.General;
 using SolriTor.GUIProject.Model;
 using SolriTor.GUIProject.Model.FontSetting;
-using SolriTor.GUIProject.Model.ImageSetting;
-using SolriTor.GUIProject.View.MainAreaView.GUITreeView;
 using SolriTor.Utils;
-using SolriTor.Utils.Log;
 using SolriTor.Utils.Xml;
-using SolriTor.Utils.Xml.Converter;
 using System;
 using System.Collections.Generic;
 using System.IO;

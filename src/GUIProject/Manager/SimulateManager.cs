@@ -1,14 +1,11 @@
 using Newtonsoft.Json;
-using SolriTor.DataContracts;
 using SolriTor.General;
 using SolriTor.PRIVEVIOWidget.Model;
-using SolriTor.UIViewModal.Model;
 using SolriTor.Utils;
 using SolriTor.Utils.Xml;
 using System.IO;
 using System.Xml;
 using System.Linq;
-using SolriTor.Common;
 using System;
 using System.Diagnostics;
 using System.Windows;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using SolriTor.PRIVEVIOWidget.Model;
-using SolriTor.Themes;
 
 namespace SolriTor.PRIVEVIOWidget.Widget
 {

@@ -1,7 +1,4 @@
-using SolriTor.Common;
 using SolriTor.General;
-using SolriTor.UIView;
-using SolriTor.UIViewModal.Model;
 using SolriTor.Utils;
 using SolriTor.Utils.Xml;
 using System;

@@ -8,8 +8,9 @@ namespace SolriTor.General
         PRIVEVIOBee4,
         RTKSBee2,
         RTKBB2,
+        PRIVEVIOBee2,
         /// <summary>
-        /// Its value, 4, equals the number of members above it.
+        /// Its value, 5, equals the number of members above it.
         /// </summary>
         RTKICNum
     }

@@ -29,14 +29,14 @@ namespace SolriTor
             if(MessageBox.Show("Dou you want to modify project name?", "Information", MessageBoxButton.OKCancel, MessageBoxImage.Information)
                 == MessageBoxResult.OK)
             {
+                // ModifyProjectName moves PathManager.ProjectName to the new name, so the old one
+                // is kept to remove its history entry.
+                string oldProjectName = PathManager.ProjectName;
                 projectManager.ModifyProjectName(textBoxProjectName.Text);
 
                 ProjectHistoryManager historyMgr = new ProjectHistoryManager();
                 string projectPath = PathManager.QueryProjectPath();
-                // Runs after ModifyProjectName, so it passes whatever PathManager.ProjectName
-                // holds then; if ModifyProjectName updated it, the old history entry is not the
-                // one removed.
-                historyMgr.RemoveHistoryItemAndSave(projectPath, PathManager.ProjectName);
+                historyMgr.RemoveHistoryItemAndSave(projectPath, oldProjectName);
                 // The new entry is keyed on the path queried after the rename, so both history
                 // calls use that same path.
                 historyMgr.AddHistoryItemAndSave(projectPath, textBoxProjectName.Text);

@@ -43,6 +43,7 @@ namespace SolriTor
             ProjectManager = new PRIVEVIOProjectManager();
             comboBoxPartNum.ItemsSource = ICFeature.PartNumList;
             CommonUtil.IsNoXmlMode = AppConfigManager.AppCfgData.IsNoXmlMode;
+            cbNoXmlMode.IsChecked = CommonUtil.IsNoXmlMode;
 
             // The combo box selection is set first and the model's PartNum is set again right
             // after, so the model starts with the saved chip even if no selection change is
@@ -96,17 +97,17 @@ namespace SolriTor
                     return;
                 }
 
-                // Only RTL8753B projects may open while the saved No .xml Mode is on; other chip
+                // Only RTL8763E projects may open while the saved No .xml Mode is on; other chip
                 // types are rejected before any data file is loaded.
-                if (projectXm.chipType != TypeChip.RTL8753B && AppConfigManager.AppCfgData.IsNoXmlMode)
+                if (projectXm.chipType != (int)PartNumber.RTL8763E && AppConfigManager.AppCfgData.IsNoXmlMode)
                 {
                     MessageBox.Show("The project doesn't support \"No .xml Mode\"", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                     return;
                 }
 
                 // load project .rtio data files 
-                CreateProjectRst loadRst = ProjectManager.LoadProject(selectedProjectFile);
-                if (CreateProjectRst.Success != loadRst)
+                int loadRst = ProjectManager.LoadProject(selectedProjectFile);
+                if (ActionRst.Success != loadRst)
                 {
                     MessageBox.Show(string.Format("Load project fail! Error Code: {0:d}", loadRst), "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                     return;
@@ -161,7 +162,7 @@ namespace SolriTor
             // The caption text of the label is passed so the check can name the field in its
             // prompt; it is also reused in the invalid-path message below.
             string wrongPath = textBlockSolutionFolder.Text;
-            if (PathCheckAndPromptUp.CheckSuccess != checkValidation.CheckPathValidation(wrongPath, model.SolutionDir, isSolutionFolder: true))
+            if (PathCheckAndPromptUp.CheckSuccess != checkValidation.CheckPathValidation(wrongPath, model.SolutionDir, isShowMsg: true))
             {
                 return;
             }
@@ -171,7 +172,7 @@ namespace SolriTor
             model.ProjectName = model.ProjectName.Trim();
 
             // check project name validation
-            if (PathCheckAndPromptUp.CheckSuccess != checkValidation.CheckFileValidation(textBlockProjectName.Text, model.ProjectName, isProjectFile: true))
+            if (PathCheckAndPromptUp.CheckSuccess != checkValidation.CheckFileValidation(textBlockProjectName.Text, model.ProjectName, isShowMsg: true))
             {
                 return;
             }
@@ -196,6 +197,9 @@ namespace SolriTor
                 }
                 return;
             }
+            // The new design starts with the resolution of the start page.
+            CommonUtil.ResolutionW = model.ResolutionW;
+            CommonUtil.ResolutionH = model.ResolutionH;
             historyManager.AddHistoryItemAndSave(PathManager.QueryProjectPath(), PathManager.ProjectName);
             DialogResult = true;
             Close();
@@ -229,6 +233,7 @@ namespace SolriTor
             AppConfigManager.SaveAppConfigData();
 
             // save current resolution width and height to a model cache data(local variable).
+            model.PartNum = partNum;
             model.ResolutionH = (int)(size.Height);
             model.ResolutionW = (int)(size.Width);
         }
@@ -297,8 +302,8 @@ namespace SolriTor
                 }
 
                 // 2. load project .rtio data files
-                CreateProjectRst loadRst = ProjectManager.LoadProject(projectPath);
-                if (CreateProjectRst.Success != loadRst)
+                int loadRst = ProjectManager.LoadProject(projectPath);
+                if (ActionRst.Success != loadRst)
                 {
                     MessageBox.Show(string.Format("Load project fail! Error Code: {0:d}", loadRst), "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                     return;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using SolriTor.GUIProject.Manager;
 
 namespace SolriTor.General
 {
@@ -26,6 +27,11 @@ namespace SolriTor.General
         public static int ResolutionH { get; set; }
 
         public static bool IsNoXmlMode { get; set; }
+
+        /// <summary>
+        /// The logic tree of the open design.
+        /// </summary>
+        public static WidgetTreeNodeManager WidgetTreeNodeMgr { get; } = new WidgetTreeNodeManager();
 
         /// <summary>
         /// The folder the font tool reads .ttf files from.

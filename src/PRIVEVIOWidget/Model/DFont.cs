@@ -102,9 +102,20 @@ namespace SolriTor.PRIVEVIOWidget.Model
             textDatas.Add(new WeakReference<ITextData>(textData));
         }
 
+        /// <summary>
+        /// Also tells each attached text data that still uses this font that its font changed.
+        /// </summary>
         private void RaisePropertyChanged(string propertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+
+            foreach (var textDataRef in textDatas.ToArray())
+            {
+                if (textDataRef.TryGetTarget(out var textData) && textData is DTextClassData data && data.font == this)
+                {
+                    data.RaisePropertyChanged("font");
+                }
+            }
         }
     }
 }

@@ -55,6 +55,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
             ptd.text = text;
             // The font is saved by its user-defined value. With no font set, null is saved.
             ptd.fontColor = dColor;
+            ptd.mode = textMode;
             ptd.font = dFont?.UserDefinedFont;
             pd.textData = ptd;
 
@@ -75,6 +76,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
                 // Writes the backing field directly, so no notifications are raised and the format
                 // check is skipped.
                 dColor = tData.fontColor;
+                textMode = tData.mode;
                 // Picks the first font whose user-defined value matches the saved one. If none
                 // match, a new DFont is used, so dFont is never null after loading text data.
                 dFont = UISelectableFontManager.FontCollection.Where(s => s.UserDefinedFont == tData.font).FirstOrDefault() ?? new DFont();

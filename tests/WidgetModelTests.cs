@@ -1,0 +1,114 @@
+using System.Text;
+using System.Xml;
+using SolriTor.GUIProject.Manager;
+using SolriTor.GUIProject.Manager.Resources;
+using SolriTor.PRIVEVIOWidget.Model;
+using SolriTor.Utils.Xml;
+using Xunit;
+
+namespace SolriTor.Tests
+{
+    public class WidgetModelTests
+    {
+        /// <summary>
+        /// Writes a widget's properties and reads them back as PRIVEVIOProjectXmlParser does
+        /// (GeneratePropertyData, ExtractPropertyData); the parser itself names the WPF controls.
+        /// </summary>
+        private static PropertyData SaveAndLoad(PropertyData saved)
+        {
+            StringBuilder strBuilder = new StringBuilder();
+            strBuilder.Append(XmlSerializeHelper.XmlSerializeExt<PropertyGeometryData>(saved.geometryData));
+            strBuilder.Append(XmlSerializeHelper.XmlSerializeExt<PropertyTextData>(saved.textData));
+            XmlDocument doc = new XmlDocument();
+            XmlElement widget = doc.CreateElement("widget");
+            doc.AppendChild(widget);
+            widget.InnerXml = strBuilder.ToString();
+
+            PropertyData loaded = new PropertyData { controlName = saved.controlName };
+            foreach (XmlElement node in widget.ChildNodes)
+            {
+                switch (node.GetAttribute(node.Attributes[0].Name))
+                {
+                    case "geometry":
+                        loaded.geometryData = XmlSerializeHelper.DeSerializer<PropertyGeometryData>(node.OuterXml);
+                        break;
+                    case "text":
+                        loaded.textData = XmlSerializeHelper.DeSerializer<PropertyTextData>(node.OuterXml);
+                        break;
+                }
+            }
+            return loaded;
+        }
+
+        [Fact]
+        public void TextWidgetSurvivesSaveAndLoad()
+        {
+            DFont font = new DFont { UserDefinedFont = "Font_24" };
+            UISelectableFontManager.FontCollection.Add(font);
+            DTextData data = new DTextData { text = "Hello", color = "#ff0000ff", mode = TextMode.horizontalscroll, font = font, x = 12.5, y = 30, w = 100, h = 40 };
+
+            PropertyData loadedData = SaveAndLoad(data.ConstructPropertyData());
+            DTextData loaded = new DTextData(loadedData.controlName);
+            loaded.LoadPropertyData(loadedData);
+
+            Assert.Equal(data.Name, loaded.Name);
+            Assert.Equal("Hello", loaded.text);
+            Assert.Equal("#ff0000ff", loaded.color);
+            Assert.Equal(TextMode.horizontalscroll, loaded.mode);
+            Assert.Same(font, loaded.font);
+            Assert.Equal(new double[] { 12.5, 30, 100, 40 }, new double[] { loaded.x, loaded.y, loaded.w, loaded.h });
+            UISelectableFontManager.FontCollection.Remove(font);
+        }
+
+        [Fact]
+        public void NewWidgetsGetUniqueNamesAndRemovedNamesAreFree()
+        {
+            DTextData first = new DTextData();
+            DTextData second = new DTextData();
+            Assert.NotEqual(first.Name, second.Name);
+
+            // A pasted copy gets its own name and none of the original's listeners.
+            bool originalRecorded = false;
+            second.DPropertyChangedEvent += (s, e) => originalRecorded = true;
+            SizableItemData copy = (SizableItemData)second.DeepClone();
+            copy.InitDesignerName();
+            copy.SetBackgroudTrigger(true);
+            copy.x = 10;
+            Assert.NotEqual(second.Name, copy.Name);
+            Assert.NotEqual(first.Name, copy.Name);
+            Assert.False(originalRecorded);
+
+            first.RemoveControlName();
+            Assert.Equal(first.Name, new DTextData().Name);
+        }
+
+        [Fact]
+        public void TreeNodesKeepTheirPlaceThroughInsertRemoveAndUndo()
+        {
+            WidgetTreeNodeManager manager = new WidgetTreeNodeManager();
+            WidgetTreeNode parent = manager.CreateNode(null);
+            WidgetTreeNode a = manager.CreateNode(parent);
+            WidgetTreeNode c = manager.CreateNode(parent);
+            WidgetTreeNode b = manager.CreateNode(parent, 1);
+            WidgetTreeNode d = manager.CreateNode(parent, 9);
+            Assert.Equal(new[] { a, b, c, d }, parent.ChildNodes);
+            Assert.Null(a.PreviousSibling);
+            Assert.Null(d.NextSibling);
+            Assert.Same(c, b.NextSibling);
+
+            // Delete, then undo: the node goes back after the sibling it had.
+            WidgetTreeNode oldPrevious = c.PreviousSibling;
+            manager.RemoveChildNode(c);
+            Assert.Null(c.ParentNode);
+            Assert.Same(b, d.PreviousSibling);
+            manager.InsertNode(parent, c, oldPrevious);
+            Assert.Equal(new[] { a, b, c, d }, parent.ChildNodes);
+
+            // A node that had no previous sibling goes back first.
+            manager.RemoveChildNode(a);
+            manager.InsertNode(parent, a, null);
+            Assert.Equal(new[] { a, b, c, d }, parent.ChildNodes);
+            Assert.Same(parent, a.ParentNode);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace SolriTor.PropertyView.Editors
+{
+    /// <summary>
+    /// Event data of QueryMoveFocusEventHandler.
+    /// </summary>
+    public class QueryMoveFocusEventArgs : EventArgs
+    {
+    }
+}

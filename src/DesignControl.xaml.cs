@@ -73,7 +73,7 @@ namespace SolriTor
             get { return GetValue(SelectedObjectProperty); }
             set { SetValue(SelectedObjectProperty, value); }
         }
-        public event RoutedEventHandler SelectedObjectChanged
+        public event RoutedPropertyChangedEventHandler<object> SelectedObjectChanged
         {
             add { AddHandler(SelectedObjectChangedEvent, value); }
             remove { RemoveHandler(SelectedObjectChangedEvent, value); }

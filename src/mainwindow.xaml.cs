@@ -371,6 +371,18 @@ namespace SolriTor
             {
                 moveTreeviewNode = null;
             }
+        }
+
+        /// <summary>
+        /// Moving with the left button held starts the drag of the pressed row, which
+        /// TreeViewDesign_Drop receives.
+        /// </summary>
+        private void ControlObjectGrid_MouseMove(object sender, MouseEventArgs e)
+        {
+            if (e.LeftButton == MouseButtonState.Pressed && moveTreeviewNode != null)
+            {
+                DragDrop.DoDragDrop((DependencyObject)sender, moveTreeviewNode, DragDropEffects.Move);
+            }
         }        
         
         

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows;
 
 using SolriTor.GUIProject.Manager;
+using SolriTor.GUIProject.Model.FontSetting;
 using SolriTor.Utils.Xml;
 using SolriTor.UserControls;
 using SolriTor.GUIProject.Manager.Resources;

@@ -70,7 +70,8 @@ namespace SolriTor
                 {
                     compressMode = CompressMode.RLE,
                     rleLevel = RLELevel.Level1,
-                    rleRunLength1 = RLERunLength1.Byte_1
+                    rleRunLength1 = RLERunLength1.Byte_1,
+                    rleRunLength2 = RLERunLength2.Byte_1
                 }
             };
             ImageSetting newImgSetting = new ImageSetting(autoImageSettingName, imageConvertSetting);

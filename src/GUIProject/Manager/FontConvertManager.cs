@@ -1,4 +1,5 @@
 using SolriTor.General;
+using SolriTor.GUIProject.Model.FontSetting;
 using SolriTor.Utils;
 using SolriTor.Utils.Xml;
 using System;

@@ -59,7 +59,8 @@ namespace SolriTor.GUIProject.Manager
                         {
                             compressMode = CompressMode.RLE,
                             rleLevel = RLELevel.Level1,
-                            rleRunLength1 = RLERunLength1.Byte_1
+                            rleRunLength1 = RLERunLength1.Byte_1,
+                            rleRunLength2 = RLERunLength2.Byte_1
                         }
                     };
                     ImageConvertSettingMap[ImageConvertXmlDataManager.DefaultSettingName] = DefaultSetting;

@@ -61,9 +61,10 @@ namespace SolriTor.GUIProject.Manager
             using (Process prependHeader = new Process() { StartInfo = psi })
             {
                 prependHeader.Start();
-                // Standard output is read to the end before the exit code is used, so the process
-                // has finished and a full pipe cannot block it.
+                // Standard output is read to the end before waiting, so a full pipe cannot block
+                // the tool.
                 prependHeader.StandardOutput.ReadToEnd();
+                prependHeader.WaitForExit();
                 int exitCode = prependHeader.ExitCode;
                 prependHeader.Close();
                 if (exitCode != 0)
@@ -92,6 +93,7 @@ namespace SolriTor.GUIProject.Manager
             {
                 prependHeader.Start();
                 prependHeader.StandardOutput.ReadToEnd();
+                prependHeader.WaitForExit();
                 int exitCode = prependHeader.ExitCode;
                 prependHeader.Close();
                 if (exitCode != 0)

@@ -1,4 +1,5 @@
 using SolriTor.General;
+using SolriTor.GUIProject.Model.FontSetting;
 using SolriTor.Utils;
 using SolriTor.Utils.Xml;
 using System;
@@ -120,10 +121,10 @@ namespace SolriTor.GUIProject.Manager
             process.StartInfo.RedirectStandardError = true;
             process.StartInfo.CreateNoWindow = true;
             process.Start();
-            // Reading stdout to the end before reading ExitCode blocks until the tool closes its
-            // output. Stderr is redirected but never read, so a tool that writes a lot to stderr
-            // can stall.
+            // Stdout is read to the end before waiting for the exit code. Stderr is redirected but
+            // never read, so a tool that writes a lot to stderr can stall.
             var info = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
             int ret = process.ExitCode;
             process.Close();
             // Only stdout is traced, and only on a nonzero exit.

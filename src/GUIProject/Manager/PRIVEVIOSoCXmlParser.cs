@@ -101,6 +101,20 @@ namespace SolriTor.GUIProject.Manager
         }
 
         /// <summary>
+        /// Reads back a file written by UpdateXml: 0 loaded, 1 file missing, 2 no "app" root.
+        /// </summary>
+        public int LoadXml(string xml)
+        {
+            if (!File.Exists(xml))
+            {
+                return 1;
+            }
+            XmlDocument doc = new XmlDocument();
+            doc.Load(xml);
+            return doc.DocumentElement.Name == "app" ? 0 : 2;
+        }
+
+        /// <summary>
         /// Walks the tree depth first. Each element is appended to its parent before its children
         /// are processed, so document order follows the tree order. The walk stops at the first
         /// non-zero result, leaving a partly built document that the caller then discards.
@@ -206,7 +220,7 @@ namespace SolriTor.GUIProject.Manager
 
                             controlElement.SetAttribute("fontSize", val.FontSize.ToString());
                             FontConvertSetting setting = FontConvertManager.FontConvertSettings[val.UserDefinedFont];
-                            if (setting.fontType == DalveliaFontConvert.Model.FontType.BinType)
+                            if (setting.fontType == FontType.Rasterized)
                             {
                                 string iconFileName = Path.GetFileNameWithoutExtension(setting.fontName);
                                 // The path encodes the font's base name, size and render mode. For
@@ -236,9 +250,9 @@ namespace SolriTor.GUIProject.Manager
                     else if (property.Name == "hidden")
                     {
                         var val = (DFlag)property.GetValue(data);
-                        // The attribute is written only when the flag is Off, and its value is the
-                        // literal "hidden".
-                        if(val == DFlag.Off)
+                        // The attribute is written only when the flag is False (DWin hides the
+                        // window), and its value is the literal "hidden".
+                        if(val == DFlag.False)
                         {
                             controlElement.SetAttribute(property.Name, "hidden");
                         }

@@ -151,9 +151,9 @@ namespace SolriTor.GUIProject.Manager
 
             Process process = new Process { StartInfo = startInfo };
             process.Start();
-            // Blocks the calling thread until the simulator exits, since stdout is read to end;
-            // the exit code is not used.
+            // Blocks the calling thread until the simulator exits; the exit code is not used.
             var info = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
             int ret = process.ExitCode;
             process.Close();
         }

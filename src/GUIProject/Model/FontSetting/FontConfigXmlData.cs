@@ -1,3 +1,4 @@
+using SolriTor.GUIProject.Manager;
 using SolriTor.PRIVEVIOWidget.Model;
 using System.Collections.Generic;
 using System.Xml.Serialization;

@@ -824,6 +824,9 @@ namespace SolriTor
                 // and its save prompt for the old project while the old path is still held.
                 this.Close();
                 MainWindow mainWindow = new MainWindow(startUpWindow.ProjectManager);
+                // DUndoRedo and the sketch window reach the designer through the application's
+                // main window.
+                Application.Current.MainWindow = mainWindow;
                 mainWindow.ShowDialog();
             }
             else

@@ -113,8 +113,8 @@ namespace SolriTor.Operation
                     double newNowLeft = left + deltaHorizontal;
                     double newNowTop = top + deltaVertical;
 
-                    // SetLeft and SetTop replace the location bindings, so ReBinding restores them
-                    // after the new values are stored.
+                    // SetLeft and SetTop store the new values in the data through the two-way
+                    // location bindings that AttachDataContext made; ReBinding then rebuilds them.
                     Canvas.SetLeft(designerItem, newNowLeft);
                     Canvas.SetTop(designerItem, newNowTop);
 
@@ -137,7 +137,7 @@ namespace SolriTor.Operation
         /// LocationMultiConverter, which also receives the logical parent, its position and the
         /// item; parameter "1" marks x and "2" marks y.
         /// </summary>
-        private void ReBinding(Control item)
+        internal static void ReBinding(Control item)
         {
             Binding xBinding = new Binding("x");
             xBinding.Source = item.DataContext;

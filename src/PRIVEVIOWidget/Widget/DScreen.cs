@@ -454,15 +454,17 @@ namespace SolriTor.PRIVEVIOWidget.Widget
                         }
                         break;
 
-                    // The position is clamped like the others, but the arc's extent comes from the
-                    // fixed values below; e.g. a clamped position of (100.6, 40) gives a centre of
-                    // (125, 65).
+                    // The position is clamped and the box takes the drag size like the others, but
+                    // the arc's extent comes from the fixed values below; e.g. a clamped position
+                    // of (100.6, 40) gives a centre of (125, 65).
                     case WidgetType.Arc:
                         {
                             DArcData data = new DArcData();
                             Point position = DropPosition(dragObject, dropPosition);
                             data.x = position.X;
                             data.y = position.Y;
+                            data.w = width;
+                            data.h = height;
                             data.centralX = (int)data.x + 25;
                             data.centralY = (int)data.y + 25;
                             data.radius = 50;

@@ -4,6 +4,7 @@ namespace SolriTor.PRIVEVIOWidget.Widget
     using System.ComponentModel;
     using System.Windows;
     using System.Windows.Controls;
+    using System.Windows.Data;
     using System.Windows.Input;
     using System.Windows.Media;
     using SolriTor.Operation;
@@ -86,14 +87,35 @@ namespace SolriTor.PRIVEVIOWidget.Widget
             DefaultStyleKeyProperty.OverrideMetadata(typeof(DSeekBar), new FrameworkPropertyMetadata(typeof(DSeekBar)));
         }
 
+        /// <summary>
+        /// Binds the position and size to the data's x, y, w and h, and records its edits, as
+        /// DesignerItem does.
+        /// </summary>
         public void AttachDataContext(object data)
         {
             DataContext = data;
+            DragThumb.ReBinding(this);
+            SetBinding(WidthProperty, new Binding("w") { Mode = BindingMode.TwoWay });
+            SetBinding(HeightProperty, new Binding("h") { Mode = BindingMode.TwoWay });
             // Only DSeekBarData models get the background trigger; other data is just assigned.
             if (DataContext is DSeekBarData model)
             {
                 model.SetBackgroudTrigger(true);
+                model.DPropertyChangedEvent += Model_DPropertyChangedEvent;
             }
+        }
+
+        /// <summary>
+        /// Records the property's value before the change as one undo entry and marks the document
+        /// edited.
+        /// </summary>
+        private void Model_DPropertyChangedEvent(object sender, PropertyChangedEventArgs e)
+        {
+            var nameValuePairs = new System.Collections.Generic.Dictionary<string, object>();
+            nameValuePairs.Add(e.PropertyName, (DataContext as DesignerItemData)?.GetPropertyValue(e.PropertyName));
+
+            DUndoRedo.Instance.PushToUndoStack(new DPropertyChangedObject() { Control = this, PropertyNameValuePairs = nameValuePairs }, true);
+            RecordEditState.Instance.Edit();
         }
 
         protected override void OnPreviewMouseDown(MouseButtonEventArgs e)

@@ -14,7 +14,7 @@ namespace SolriTor.PRIVEVIOWidget.Widget
             "Hidden",
             typeof(DFlag),
             typeof(DWin),
-            new FrameworkPropertyMetadata(DFlag.False, OnHiddenPropertyChanged));
+            new FrameworkPropertyMetadata(DFlag.True, OnHiddenPropertyChanged));
 
         public DFlag Hidden
         {

@@ -6,6 +6,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 
@@ -83,8 +84,8 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         }
         private bool isSelctable = true;
         /// <summary>
-        /// Setting this also sets IsControlSelected to the same value, so making an item selectable
-        /// selects it and making it unselectable deselects it.
+        /// Making an item unselectable (locking it) also deselects it; making it selectable leaves
+        /// its selection as it is, so items loaded from the file start unselected.
         /// </summary>
         public bool IsSelectable
         {
@@ -92,7 +93,7 @@ namespace SolriTor.PRIVEVIOWidget.Widget
             set
             {
                 isSelctable = value;
-                IsControlSelected = value;
+                IsControlSelected = IsControlSelected && value;
                 RaisePropertyChanged("IsSelectable");
             }
         }
@@ -132,12 +133,16 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         #endregion
 
         /// <summary>
-        /// data must be a DesignerItemData. Each call subscribes again, so call it once per data
-        /// object or every edit is pushed more than once.
+        /// data must be a DesignerItemData with x, y, w and h, to which the position and size are
+        /// bound. Each call subscribes again, so call it once per data object or every edit is
+        /// pushed more than once.
         /// </summary>
         public void AttachDataContext(object data)
         {
             this.DataContext = data;
+            DragThumb.ReBinding(this);
+            SetBinding(WidthProperty, new Binding("w") { Mode = BindingMode.TwoWay });
+            SetBinding(HeightProperty, new Binding("h") { Mode = BindingMode.TwoWay });
 
             DesignerItemData designerData = this.DataContext as DesignerItemData;
             designerData.SetBackgroudTrigger(true);
@@ -145,7 +150,7 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         }
 
         /// <summary>
-        /// Records the property's value after the change as one undo entry and marks the document
+        /// Records the property's value before the change as one undo entry and marks the document
         /// edited.
         /// </summary>
         private void DesignerData_DPropertyChangedEvent(object sender, PropertyChangedEventArgs e)

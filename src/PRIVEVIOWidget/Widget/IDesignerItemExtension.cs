@@ -16,9 +16,9 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         {
             // Starts at 0, so an empty set or only negative z-indexes give 0.
             int max = 0;
-            if (type == DControlType.DWindow)
+            if (type == DControlType.DCanvas)
             {
-                // DWindow items are expected to be Panels themselves; this cast fails otherwise.
+                // DCanvas items are expected to be Panels themselves; this cast fails otherwise.
                 var children = (item as Panel).Children;
                 foreach (var child in children)
                 {

@@ -113,12 +113,12 @@ namespace SolriTor.PRIVEVIOWidget.Model
             base.LoadPropertyData(propertyData);
 
             var pit = propertyData.customData as PropertyImageData;
-            if (pit != null && pit.image.Length > 0)
+            if (pit != null)
             {
                 var sFilePath = PathUtil.PathConvertToAbsolute(pit.image, PathManager.QueryPRIVEVIOPrjPath());
                 // If the file is missing, the current image stays as it is, but the other
                 // appearance values below are still restored.
-                if (File.Exists(sFilePath))
+                if (pit.image.Length > 0 && File.Exists(sFilePath))
                     image = BitmapImageUtil.FreeLoadBitmapImage(sFilePath);
                 // These fields are written directly, so loading raises no before-change or change
                 // notifications.

@@ -17,8 +17,18 @@ namespace SolriTor.Tests
         private static PropertyData SaveAndLoad(PropertyData saved)
         {
             StringBuilder strBuilder = new StringBuilder();
-            strBuilder.Append(XmlSerializeHelper.XmlSerializeExt<PropertyGeometryData>(saved.geometryData));
-            strBuilder.Append(XmlSerializeHelper.XmlSerializeExt<PropertyTextData>(saved.textData));
+            if (saved.geometryData != null)
+                strBuilder.Append(XmlSerializeHelper.XmlSerializeExt<PropertyGeometryData>(saved.geometryData));
+            if (saved.textData != null)
+                strBuilder.Append(XmlSerializeHelper.XmlSerializeExt<PropertyTextData>(saved.textData));
+            if (saved.customData is PropertySeekBarData seekBarData)
+                strBuilder.Append(XmlSerializeHelper.XmlSerializeExt(seekBarData));
+            if (saved.customData is PropertyImageSeekBarData imageSeekBarData)
+                strBuilder.Append(XmlSerializeHelper.XmlSerializeExt(imageSeekBarData));
+            if (saved.customData is PropertyTabData tabData)
+                strBuilder.Append(XmlSerializeHelper.XmlSerializeExt(tabData));
+            if (saved.customData is PropertyWinData winData)
+                strBuilder.Append(XmlSerializeHelper.XmlSerializeExt(winData));
             XmlDocument doc = new XmlDocument();
             XmlElement widget = doc.CreateElement("widget");
             doc.AppendChild(widget);
@@ -34,6 +44,18 @@ namespace SolriTor.Tests
                         break;
                     case "text":
                         loaded.textData = XmlSerializeHelper.DeSerializer<PropertyTextData>(node.OuterXml);
+                        break;
+                    case "seekBarData":
+                        loaded.customData = XmlSerializeHelper.DeSerializer<PropertySeekBarData>(node.OuterXml);
+                        break;
+                    case "imageSeekBarData":
+                        loaded.customData = XmlSerializeHelper.DeSerializer<PropertyImageSeekBarData>(node.OuterXml);
+                        break;
+                    case "tabData":
+                        loaded.customData = XmlSerializeHelper.DeSerializer<PropertyTabData>(node.OuterXml);
+                        break;
+                    case "winData":
+                        loaded.customData = XmlSerializeHelper.DeSerializer<PropertyWinData>(node.OuterXml);
                         break;
                 }
             }
@@ -58,6 +80,40 @@ namespace SolriTor.Tests
             Assert.Same(font, loaded.font);
             Assert.Equal(new double[] { 12.5, 30, 100, 40 }, new double[] { loaded.x, loaded.y, loaded.w, loaded.h });
             UISelectableFontManager.FontCollection.Remove(font);
+        }
+
+        /// <summary>
+        /// The kinds of their own: the arc, which has none, is kept in seekBarData; the image seek
+        /// bar finds its folder again by name; a tab keeps its indices and a window its flag.
+        /// </summary>
+        [Fact]
+        public void CustomWidgetDataSurvivesSaveAndLoad()
+        {
+            DImageSet folder = new DImageSet { ImageFolder = "bars" };
+            UISelectableImageSetManager.ImageSetCollection.Add(folder);
+            DArcData arc = new DArcData { centralX = 35, centralY = -5, radius = 50, startDegree = 270, endDegree = 90, x = 10, y = -30, w = 100, h = 60 };
+            DImageSeekBarData bar = new DImageSeekBarData { orientation = DOrientation.vertical, folder = folder, h = 80 };
+            DTabViewItemData tab = new DTabViewItemData();
+            tab.SetIdxIdy(-1, 2);
+            DWinData win = new DWinData { hidden = DFlag.False, y = 7 };
+
+            DArcData arcLoaded = new DArcData(arc.Name);
+            arcLoaded.LoadPropertyData(SaveAndLoad(arc.ConstructPropertyData()));
+            DImageSeekBarData barLoaded = new DImageSeekBarData(bar.Name);
+            barLoaded.LoadPropertyData(SaveAndLoad(bar.ConstructPropertyData()));
+            DTabViewItemData tabLoaded = new DTabViewItemData(tab.Name);
+            tabLoaded.LoadPropertyData(SaveAndLoad(tab.ConstructPropertyData()));
+            DWinData winLoaded = new DWinData(win.Name);
+            winLoaded.LoadPropertyData(SaveAndLoad(win.ConstructPropertyData()));
+
+            Assert.Equal(new double[] { 35, -5, 50, 270, 90, 10, -30, 100, 60 }, new double[] { arcLoaded.centralX, arcLoaded.centralY, arcLoaded.radius, arcLoaded.startDegree, arcLoaded.endDegree, arcLoaded.x, arcLoaded.y, arcLoaded.w, arcLoaded.h });
+            Assert.Equal(DOrientation.vertical, barLoaded.orientation);
+            Assert.Same(folder, barLoaded.folder);
+            Assert.Equal(80u, barLoaded.h);
+            Assert.Equal(new[] { -1, 2 }, new[] { tabLoaded.idx, tabLoaded.idy });
+            Assert.Equal(DFlag.False, winLoaded.hidden);
+            Assert.Equal(7, winLoaded.y);
+            UISelectableImageSetManager.ImageSetCollection.Remove(folder);
         }
 
         [Fact]

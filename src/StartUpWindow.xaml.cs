@@ -46,10 +46,14 @@ namespace SolriTor
             cbNoXmlMode.IsChecked = CommonUtil.IsNoXmlMode;
 
             // The combo box selection is set first and the model's PartNum is set again right
-            // after, so the model starts with the saved chip even if no selection change is
-            // raised.
+            // after, so the model (and the size a blank design takes) starts with the saved chip
+            // even if no selection change is raised (the first-run default RTL8772F is not in
+            // the list).
             comboBoxPartNum.SelectedItem = AppConfigManager.AppCfgData.CurSelectedPartNum;
             model.PartNum = AppConfigManager.AppCfgData.CurSelectedPartNum;    // initial value
+            Size partSize = ICFeature.QueryICTypeScreenSize(model.PartNum);
+            CommonUtil.ResolutionW = model.ResolutionW = (int)partSize.Width;
+            CommonUtil.ResolutionH = model.ResolutionH = (int)partSize.Height;
 
             // An empty or missing saved path falls back to the exe folder, and that folder is also
             // stored in the config so later runs find a value.

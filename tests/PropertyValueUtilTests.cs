@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
+using SolriTor.PRIVEVIOWidget.Model;
 using SolriTor.PropertyView;
 using Xunit;
 
@@ -9,36 +10,33 @@ namespace SolriTor.Tests
     public class PropertyValueUtilTests
     {
         /// <summary>
-        /// Two properties attributed as DTabViewItemData.idx and DTextData.color are.
+        /// An edit in the grid goes through the widget data's setter, which hands the old value to
+        /// the undo recorder; text that fails to convert or breaks the property's Range or
+        /// RegularExpression is refused with its ErrorMessage and sets nothing.
         /// </summary>
-        public class SampleData
-        {
-            [Range(-50, 50, ErrorMessage = "The property \"Index(X-Axis)\" must be between -50 and 50.")]
-            public int idx { get; set; }
-
-            [RegularExpression("#[0x[0-9|a-f|A-F]{8}", ErrorMessage = "Font Color(RGBA) format error.")]
-            public string color { get; set; } = "#ffffffff";
-        }
-
         [Fact]
-        public void TextThatFailsToConvertOrBreaksItsAttributeIsNotSet()
+        public void GridEditRecordsTheOldValueAndRefusedTextSetsNothing()
         {
-            var data = new SampleData();
-            var idx = TypeDescriptor.GetProperties(data)["idx"];
-            var color = TypeDescriptor.GetProperties(data)["color"];
+            var text = new DTextData();
+            text.SetBackgroudTrigger(true);
+            object recorded = null;
+            text.DPropertyChangedEvent += (s, e) => recorded = text.GetPropertyValue(e.PropertyName);
+            var color = TypeDescriptor.GetProperties(text)["color"];
 
-            Assert.ThrowsAny<Exception>(() => PropertyValueUtil.SetValueFromText(data, idx, "ten"));
-            var range = Assert.Throws<ValidationException>(() => PropertyValueUtil.SetValueFromText(data, idx, "51"));
-            Assert.Equal("The property \"Index(X-Axis)\" must be between -50 and 50.", range.Message);
-            var format = Assert.Throws<ValidationException>(() => PropertyValueUtil.SetValueFromText(data, color, "red"));
+            var format = Assert.Throws<ValidationException>(() => PropertyValueUtil.SetValueFromText(text, color, "red"));
             Assert.Equal("Font Color(RGBA) format error.", format.Message);
-            Assert.Equal(0, data.idx);
-            Assert.Equal("#ffffffff", data.color);
+            Assert.Null(recorded);
 
-            PropertyValueUtil.SetValueFromText(data, idx, "-50");
-            PropertyValueUtil.SetValueFromText(data, color, "#00ff00ff");
-            Assert.Equal(-50, data.idx);
-            Assert.Equal("#00ff00ff", data.color);
+            PropertyValueUtil.SetValueFromText(text, color, "#00ff00ff");
+            Assert.Equal("#ffffffff", recorded);
+            Assert.Equal("#00ff00ff", text.color);
+
+            var tab = new DTabViewItemData();
+            var idx = TypeDescriptor.GetProperties(tab)["idx"];
+            Assert.ThrowsAny<Exception>(() => PropertyValueUtil.SetValueFromText(tab, idx, "ten"));
+            var range = Assert.Throws<ValidationException>(() => PropertyValueUtil.SetValueFromText(tab, idx, "51"));
+            Assert.Equal("The property \"Index(X-Axis)\" must be between -50 and 50.", range.Message);
+            Assert.Equal(0, tab.idx);
         }
     }
 }

@@ -11,9 +11,10 @@ namespace SolriTor.General
     public static class CommonUtil
     {
         /// <summary>
-        /// The folder of RVisualDesigner.exe; the outside tools live under Helper\ beside it.
+        /// The folder of RVisualDesigner.exe, with no trailing separator, since PathManager joins
+        /// with "\\"; the outside tools live under Helper\ beside it.
         /// </summary>
-        public static string CurrentExeDir { get; } = AppDomain.CurrentDomain.BaseDirectory;
+        public static string CurrentExeDir { get; } = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/');
 
         /// <summary>
         /// A writable per-user folder for appConfig.xml and prj.history.

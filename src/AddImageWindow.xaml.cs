@@ -43,10 +43,10 @@ namespace SolriTor
             localImageResMgr = mgr;
             imageResFolder = PathManager.QueryPRIVEVIOImgResFilePath();
             this.tvImageResource.ItemsSource = LocalImageResManager.ImageResCollection;
-            // Only names that start with the default prefix are tracked at load. This list drives
-            // both auto-numbering and the duplicate check on rename.
+            // Every folder name is tracked at load. This list drives both auto-numbering and the
+            // duplicate check on rename.
             folderNameList.AddRange((from info in LocalImageResManager.ImageResCollection
-                                    select info.FolderOrImage).Where(s => s.IndexOf(defaultFolderPrefix) == 0).ToArray());
+                                    select info.FolderOrImage).ToArray());
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -92,7 +92,8 @@ namespace SolriTor
 
         /// <summary>
         /// Looks only at the direct children of the given collection and stops at the first node
-        /// whose text matches.
+        /// whose text matches. The layout is updated first, so a node added just before has its
+        /// container.
         /// </summary>
         private void SelectTreeViewItem(ItemsControl itemsControl, ObservableCollection<ImageResInfo> treeNodes, string obj)
         {
@@ -104,8 +105,12 @@ namespace SolriTor
             {
                 if (obj == treeNodes[i].FolderOrImage)
                 {
+                    itemsControl.UpdateLayout();
                     TreeViewItem knownTvitem = (TreeViewItem)itemsControl.ItemContainerGenerator.ContainerFromItem(treeNodes[i]);
-                    knownTvitem.IsSelected = true;
+                    if (knownTvitem != null)
+                    {
+                        knownTvitem.IsSelected = true;
+                    }
                     break;
                 }
             }
@@ -147,10 +152,13 @@ namespace SolriTor
                             File.Copy(filename, path, true);
                             // Removing and re-adding the same entry raises change events on the
                             // observable collection and moves the entry to the end of the list.
-                            var iiinfo = info.ImageFile.Where(s => s.FolderOrImage == destPath).FirstOrDefault();
+                            // The entry is matched without letter case, as the file system does; a
+                            // file on disk with no entry gets a new one.
+                            var iiinfo = info.ImageFile.Where(s => string.Equals(s.FolderOrImage, destPath, StringComparison.OrdinalIgnoreCase)).FirstOrDefault()
+                                ?? new ImageResInfo { FolderOrImage = destPath, IsInEditMode = false, IsEditable = false };
                             info.ImageFile.Remove(iiinfo);
                             info.ImageFile.Add(iiinfo);
-                            imageFileMgr.AddImage(destPath, true);
+                            imageFileMgr.AddImage(iiinfo.FolderOrImage, true);
                         }
                     }
                     else
@@ -247,10 +255,10 @@ namespace SolriTor
             {
                 return;
             }
-            // The untrimmed new value is compared, while the trimmed value is what gets stored.
-            if(folderNameList.IndexOf(e.NewValue) >= 0)
+            // The trimmed value is compared, as it is what gets stored.
+            if(folderNameList.IndexOf(newText) >= 0)
             {
-                MessageBox.Show(string.Format("Folder {0} already exists!", e.NewValue), "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(string.Format("Folder {0} already exists!", newText), "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 tb.TextChanged -= new RoutedPropertyChangedEventHandler<string>(EditableTextBlock_TextChanged);
                 tb.Text = e.OldValue;
                 tb.TextChanged += new RoutedPropertyChangedEventHandler<string>(EditableTextBlock_TextChanged);

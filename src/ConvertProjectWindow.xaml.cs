@@ -66,12 +66,19 @@ namespace SolriTor
 
         private void ButtonConvert_Click(object sender, RoutedEventArgs e)
         {
-            // The chip type is switched globally before the sizes are parsed, so text that is not
-            // a number throws after the switch has already taken effect.
+            // The sizes are parsed before the chip type is switched globally, so text that is not
+            // a number leaves the project as it was and the dialog open.
+            int width;
+            int height;
+            if (!int.TryParse(textBoxWidth.Text, out width) || !int.TryParse(textBoxHeight.Text, out height))
+            {
+                MessageBox.Show("Please enter resolution!", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
             CommonUtil.CurrentPartNum = (PartNumber)comboBoxTargetICType.SelectedItem;
             manager.UpdateChipType((PartNumber)comboBoxTargetICType.SelectedItem);
-            CurResolutionW = int.Parse(textBoxWidth.Text);
-            CurResolutionH = int.Parse(textBoxHeight.Text);
+            CurResolutionW = width;
+            CurResolutionH = height;
             curICTypeTextBox.Text = comboBoxTargetICType.SelectedItem.ToString();
             
             this.Close();

@@ -299,6 +299,7 @@ namespace SolriTor
             DControlAction.RemoveDControlEvent -= new EventHandler<DControlEventArgs>(this.RemoveDControlCallback);
             DControlAction.SelectDControlEvent -= new EventHandler<EventArgs>(this.SelectedDControlCallback);
             DControlAction.CopyDControlEvent -= new EventHandler<DControlEventArgs>(this.CopyDControlCallback);
+            DControlAction.DControlPositionChangedEvent -= new EventHandler<DControlPositionChangedEventArgs>(this.DControlPositionChangedCallback);
         }
 
         private void CreateDControlCallback(object sender, DControlEventArgs e)
@@ -391,7 +392,7 @@ namespace SolriTor
             var dataItem = (ITreeNodeProvider)e.ThisControlObject;
             if (e.ThisControlObject is DTabView)
             {
-                TabView = e.ThisControlObject as DTabView;
+                TabView = null;
                 TabViewButtonVisibility = Visibility.Collapsed;
             }
 

@@ -59,9 +59,8 @@ namespace SolriTor
             {
                 MessageBox.Show("Set \"Font Name\" empty is not allowed!", 
                     "Error", MessageBoxButton.OK, MessageBoxImage.Error);
-                // The old name is released from the name manager before the control's name is
-                // restored.
-                fntSetNameMgr.RemoveSetName(fs.OldFontSettingName);
+                // The control's name is restored; the old name stays in the name manager, as it is
+                // still in use.
                 fs.RecoverFontSettingName();
             }
             else

@@ -193,13 +193,10 @@ namespace SolriTor
                 }
 
                 ImageConvertManager.ImageConvertSettingMap[curImgSetControl.ImageSettingName] = curImgSetControl.GetImageSetting();
-
-                
-                // Runs once per control with a partial map, so on failure the saved data can be
-                // missing the settings that follow.
-                ImageConvertXmlDataManager.UpdateImageConfigDatas(ImageConvertManager.ImageConvertSettingMap);
             }
 
+            // Saved once the whole map is built, so a refused name leaves the saved data as it was.
+            ImageConvertXmlDataManager.UpdateImageConfigDatas(ImageConvertManager.ImageConvertSettingMap);
             return 0;
         }
 

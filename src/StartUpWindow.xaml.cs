@@ -339,9 +339,16 @@ namespace SolriTor
         {
             TextBox textBox = sender as TextBox;
             if (textBox.Text.Length == 0) return;
-            // Convert.ToInt32 throws on text that is not a number; an empty box returns early and
-            // is left for the create check.
-            int w = Convert.ToInt32(textBox.Text);
+            // Text that is not a number is refused and the box gets back the model's last width,
+            // which is then checked as below; an empty box returns early and is left for the
+            // create check.
+            int w;
+            if (!int.TryParse(textBox.Text, out w))
+            {
+                MessageBox.Show("Resolution width must be a number.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                w = model.ResolutionW;
+                textBox.Text = w.ToString();
+            }
             if (w > 2000)
             {
                 MessageBox.Show("Resolution width is not allowed to exceed 2000.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -363,9 +370,15 @@ namespace SolriTor
         {
             TextBox textBox = sender as TextBox;
             if (textBox.Text.Length == 0) return;
-            // Same rules as the width: an empty box is skipped, non-numeric text throws, and the
-            // value is clamped to 100 to 2000.
-            int h = Convert.ToInt32(textBox.Text);
+            // Same rules as the width: an empty box is skipped, non-numeric text is refused, and
+            // the value is clamped to 100 to 2000.
+            int h;
+            if (!int.TryParse(textBox.Text, out h))
+            {
+                MessageBox.Show("Resolution height must be a number.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                h = model.ResolutionH;
+                textBox.Text = h.ToString();
+            }
             if (h > 2000)
             {
                 MessageBox.Show("Resolution height is not allowed to exceed 2000.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);

@@ -69,10 +69,11 @@ namespace SolriTor
             UndoRedo = new DUndoRedo();
             SolriTor.PRIVEVIOWidget.Model.DNameMgr.Instance.Reset();
             RecordEditState.Instance.Reset();
-            // The handler is removed before it is added because RecordEditState is a shared
-            // instance. Windows reopened from the start page would otherwise stack handlers.
+            // RecordEditState is a shared instance, so the handler is removed again when this
+            // window closes. Windows reopened from the start page would otherwise stack handlers.
             RecordEditState.Instance.PropertyChanged -= RecordEditStateInstance_PropertyChanged;
             RecordEditState.Instance.PropertyChanged += RecordEditStateInstance_PropertyChanged;
+            this.Closed += (sender, e) => RecordEditState.Instance.PropertyChanged -= RecordEditStateInstance_PropertyChanged;
 
             //要設定一次, 因為ValueChangedEvent 不會觸發
             this.Title = curTitle;
@@ -158,10 +159,7 @@ namespace SolriTor
                             return addHeaderResult;
                         });
 
-                        if (exportResult)
-                        {
-                            this.simulateMenuItem.IsEnabled = true;
-                        }
+                        this.simulateMenuItem.IsEnabled = exportResult;
                     }
 
                     if (exportResult)
@@ -181,8 +179,8 @@ namespace SolriTor
         }
 
         /// <summary>
-        /// Simulator exceptions are swallowed so the export and simulate menu items are always
-        /// re-enabled.
+        /// Simulator exceptions are caught and shown, so the export and simulate menu items are
+        /// always re-enabled.
         /// </summary>
         private async void Simulate()
         {
@@ -194,8 +192,12 @@ namespace SolriTor
                 {
                     simulateMgr.Run();
                 }
-                catch (System.Exception)
+                catch (System.Exception ex)
                 {
+                    System.Windows.Application.Current.Dispatcher?.Invoke(() =>
+                    {
+                        MessageBox.Show("Simulate fail: " + ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                    });
                 }
             });
 
@@ -207,9 +209,9 @@ namespace SolriTor
         {
             TreeView tree = sender as TreeView;
             if (tree == null) { return; }
-            // This assumes a node is selected. A null SelectedItem would throw at the
-            // TreeNodeProvider access.
+            // A cleared selection, e.g. after the items source is replaced, selects nothing.
             WidgetTreeNode seletedNode = (WidgetTreeNode)tree.SelectedItem;
+            if (seletedNode == null) { return; }
             ClearControlSelection(CommonUtil.WidgetTreeNodeMgr.RootNode.ChildNodes);
             IDesignerItem dItem = seletedNode.TreeNodeProvider as IDesignerItem;
             if (dItem != null)
@@ -603,6 +605,8 @@ namespace SolriTor
 
         private TreeViewItem GenerateTreeViewItem(ItemsControl itemsControl, ObservableCollection<WidgetTreeNode> treeNodeCollection, WidgetTreeNode treeNode)
         {
+            // A collapsed branch has no generated containers, so it is skipped.
+            if (itemsControl == null) { return null; }
             TreeViewItem item = null;
             for (int i = 0; i < treeNodeCollection.Count; i++)
             {
@@ -698,6 +702,7 @@ namespace SolriTor
                         if (!SafeCopyFile(file, destFile, false))
                         {
                             MessageBox.Show("Copy \"" + file + "\" fail.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                            continue;
                         }
                         // The short pause gives the copied file time to settle before the font
                         // list reads it.
@@ -921,7 +926,7 @@ namespace SolriTor
             }
 
             // Update message when selected none.
-            if(isImageSettingWindowOpen && cbx.SelectedIndex < 0)
+            if(isImageSettingWindowOpen && cbx.SelectedIndex < 0 && selecteds.Count > 0)
             {
                 var items = new List<ImageResInfo>();
                 foreach (ImageResInfo item in selecteds)
@@ -956,8 +961,7 @@ namespace SolriTor
 
             if (isSame)
             {
-                // This needs at least one item. Callers pass only non-empty selections except the
-                // one at 978.
+                // This needs at least one item. Callers pass only non-empty selections.
                 cbxDevImgConvertSetting.SelectedItem = items[0].ImgConvertSettingKey;
             }
             else
@@ -1069,23 +1073,22 @@ namespace SolriTor
             var items = list.ToArray();
 
             DScreen screen = designControl.screenDesignerCanvas;
-            // Deleting a tab item asks for confirmation inside the loop. Answering No, or finding
-            // no parent tab view, returns and leaves the remaining selected items unprocessed,
-            // although this item has already left the selection and the canvas children.
+            // Deleting a tab item asks for confirmation inside the loop, before the item leaves
+            // the selection. Answering No, or finding no parent tab view, keeps that tab and goes
+            // on with the remaining selected items.
             for (int i = 0; i < items.Count(); i++)
             {
                 object item = items.ElementAt(i);
+                DTabView tabView = (item as IDesignerItem).LogicParentItem as DTabView;
+                if (item is DTabViewItem && (tabView == null || MessageBox.Show("Do you want to delete the tab?", "Information", MessageBoxButton.YesNo, MessageBoxImage.Information) == MessageBoxResult.No))
+                {
+                    continue;
+                }
                 screen.RemoveFromSelection(item);
                 ITreeNodeProvider provider = (ITreeNodeProvider)item;
                 screen.Children.Remove((UIElement)item);
                 if (item is DTabViewItem)
                 {
-                    DTabView tabView = (item as IDesignerItem).LogicParentItem as DTabView;
-                    if (tabView == null) { return; }
-                    if (MessageBox.Show("Do you want to delete the tab?", "Information", MessageBoxButton.YesNo, MessageBoxImage.Information) == MessageBoxResult.No)
-                    {
-                        return;
-                    }
                     DControlAction.NotifyDControlRemoved(this, new DControlEventArgs(tabView, item));
                 }
                 else

@@ -22,11 +22,18 @@ namespace SolriTor.UserControls
                 new FrameworkPropertyMetadata(new ObservableCollection<TabItemIndex>(),
                     (d, e) => {
                         // A changed collection is hooked here; the handler is removed first so the
-                        // same collection is never hooked twice. The old collection, if any, stays
-                        // hooked.
+                        // same collection is never hooked twice. The old collection and its tabs
+                        // are unhooked.
                         var tabview = d as SketchTabView;
-                        // The default value is a single collection shared by every instance that
-                        // never sets TabItems.
+                        var oldItems = e.OldValue as ObservableCollection<TabItemIndex>;
+                        if (oldItems != null)
+                        {
+                            oldItems.CollectionChanged -= tabview.TabItems_CollectionChanged;
+                            foreach (var tab in oldItems)
+                                tab.PropertyChanged -= tabview.ContainedElementChanged;
+                        }
+                        // The default value is a single collection shared by every instance, so
+                        // each instance sets its own in the constructor.
                         tabview.TabItems.CollectionChanged -= tabview.TabItems_CollectionChanged;
                         tabview.TabItems.CollectionChanged += tabview.TabItems_CollectionChanged;
                         if (tabview.TabItems.Count > 0)
@@ -108,6 +115,7 @@ namespace SolriTor.UserControls
         public SketchTabView()
         {
             InitializeComponent();
+            TabItems = new ObservableCollection<TabItemIndex>();
         }
 
         /// <summary>
@@ -169,15 +177,18 @@ namespace SolriTor.UserControls
 
         void TabItems_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Only the first added or removed item gets its handler changed; Reset and multi-item
-            // changes leave handlers as they were, but the grid is still rebuilt.
-            if (e.Action == NotifyCollectionChangedAction.Add)
+            // Every removed item is unhooked and every added item hooked, for adds, removes and
+            // replaces alike. A Reset names no removed items, so it leaves handlers as they were,
+            // but the grid is still rebuilt.
+            if (e.OldItems != null)
             {
-                (e.NewItems[0] as TabItemIndex).PropertyChanged += ContainedElementChanged;
+                foreach (TabItemIndex tab in e.OldItems)
+                    tab.PropertyChanged -= ContainedElementChanged;
             }
-            else if (e.Action == NotifyCollectionChangedAction.Remove)
+            if (e.NewItems != null)
             {
-                (e.OldItems[0] as TabItemIndex).PropertyChanged -= ContainedElementChanged;
+                foreach (TabItemIndex tab in e.NewItems)
+                    tab.PropertyChanged += ContainedElementChanged;
             }
             LayoutGrid();
         }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using SolriTor.General;
 using SolriTor.GUIProject.Manager;
@@ -72,7 +73,11 @@ namespace SolriTor.Tests
                 Assert.Equal(0, FontConvertManager.FontConvert("Outline"));
                 Assert.False(File.Exists(config));
 
-                Assert.Equal(0, FontConvertManager.FontConvert("Title"));
+                // The tool says on standard error that it drew no glyph for each of the range's
+                // 20902 codes, more than the pipe holds, while the app reads its standard output.
+                Task<int> title = Task.Run(() => FontConvertManager.FontConvert("Title"));
+                Assert.True(title.Wait(TimeSpan.FromSeconds(60)), "the conversion stalled");
+                Assert.Equal(0, title.Result);
                 JObject json = JObject.Parse(File.ReadAllText(config));
                 Assert.Equal("CP1252", (string)json["pageCfg"][0]);
                 Assert.Equal("0x4E00", (string)json["customCfg"][0]["Item1"]);

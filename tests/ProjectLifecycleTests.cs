@@ -68,6 +68,9 @@ namespace SolriTor.Tests
             Assert.Equal((int)PartNumber.RTL8763E, loader.LoadProjectModel(PathManager.QueryPRIVEVIOPrjPath()).chipType);
             Assert.Equal(PartNumber.RTL8763E, CommonUtil.CurrentPartNum);
             Assert.True(loader.IsNoXmlMode());
+
+            // A broken file after a good one gives null, not the project loaded before.
+            Assert.Null(loader.LoadProjectModel(broken));
         }
 
         /// <summary>
@@ -135,6 +138,11 @@ namespace SolriTor.Tests
             Assert.Equal(new[] { "demo.rtkui" }, saved.uiGroup.UIItems);
             Assert.Equal(new[] { "font.rtkres" }, saved.resourceGroup.FontSettings);
             Assert.Equal(new[] { "image.rtkres" }, saved.resourceGroup.ImageSettings);
+
+            // A # in the name is kept as it is, not escaped.
+            Create("Demo #2");
+            manager.UpdateUIItem(PathManager.QueryRTKUIPath());
+            Assert.Equal(new[] { "Demo #2.rtkui" }, Reload(PathManager.QueryPRIVEVIOPrjPath()).uiGroup.UIItems);
         }
     }
 }

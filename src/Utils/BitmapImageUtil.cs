@@ -9,7 +9,8 @@ namespace SolriTor.Utils
     {
         /// <summary>
         /// Returns null for a null or empty path. The file is read fully into memory and cached on
-        /// load, so it is not held open. Freezing lets the image cross threads.
+        /// load, so it is not held open. Freezing lets the image cross threads. UriSource, which
+        /// callers read to save the path, is the full path, since WPF resolves no relative one.
         /// </summary>
         public static BitmapImage FreeLoadBitmapImage(string filePath)
         {
@@ -26,7 +27,7 @@ namespace SolriTor.Utils
                 bitmapImage.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
                 bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
                 bitmapImage.StreamSource = stream;
-                bitmapImage.UriSource = new Uri(filePath, UriKind.RelativeOrAbsolute);
+                bitmapImage.UriSource = new Uri(Path.GetFullPath(filePath), UriKind.RelativeOrAbsolute);
                 bitmapImage.EndInit();
                 bitmapImage.Freeze();
             }

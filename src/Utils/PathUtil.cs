@@ -7,7 +7,7 @@ namespace SolriTor.Utils
     {
         /// <summary>
         /// Both paths must be absolute, or Uri throws. Example: base c:\p\a.json with obj
-        /// c:\p\img\x.png gives img/x.png. Only %20 is unescaped.
+        /// c:\p\img\x.png gives img/x.png. The result is unescaped, so it names the real file.
         /// </summary>
         public static string PathConvertToRelative(string objPath, string basePath)
         {
@@ -20,7 +20,7 @@ namespace SolriTor.Utils
 
             Uri oBjUri = new Uri(objPath);
             string relativeStr = baseUri.MakeRelativeUri(oBjUri).ToString();
-            return relativeStr.Replace("%20", " ");
+            return Uri.UnescapeDataString(relativeStr);
         }
 
 

@@ -1,7 +1,8 @@
 // Stand-in for Helper\Convert_Tools\fontDictionary.exe, the font rasteriser that
 // FontConvertManager runs with no arguments in Helper\Convert_Tools. The real tool ships beside
 // the program on Windows. This one draws no glyphs: it reads FontConfig.json and checks the .ttf,
-// then writes a font bin holding a header from the config and the glyph ranges asked for.
+// then writes a font bin holding a header from the config and the glyph ranges asked for, and
+// says on standard error, for each code of the custom ranges, that it drew no glyph.
 using System;
 using System.IO;
 using System.Runtime.Serialization.Json;
@@ -88,6 +89,14 @@ namespace StandIn.FontDictionary
                 foreach (string page in pages)
                 {
                     writer.Write(page);
+                }
+            }
+            foreach (Range range in ranges)
+            {
+                uint first = Convert.ToUInt32(range.Item1, 16);
+                for (uint code = first; code < first + Convert.ToUInt32(range.Item2, 16); code++)
+                {
+                    Console.Error.WriteLine("U+{0:X4}: no glyph drawn", code);
                 }
             }
             Console.WriteLine("Wrote " + binFile);

@@ -86,9 +86,8 @@ namespace SolriTor.GUIProject.Manager
             {
                 return false;
             }
-            // The ini path is relative, so it is resolved against the process working directory,
-            // not the exe folder.
-            psi.Arguments = "/user_data1 \"" + binFile + "\" /mp_ini \"" + iniFile + "\"";
+            // The ini path is relative to the exe folder, not the process working directory.
+            psi.Arguments = "/user_data1 \"" + binFile + "\" /mp_ini \"" + System.IO.Path.Combine(CommonUtil.CurrentExeDir, iniFile) + "\"";
             using (Process prependHeader = new Process() { StartInfo = psi })
             {
                 prependHeader.Start();

@@ -66,7 +66,7 @@ namespace SolriTor.GUIProject.Manager
             //Font convert config
             fontToolDir = System.IO.Path.Combine(CommonUtil.CurrentExeDir, "Helper\\Convert_Tools");
             // Font folders are created here, but Export's InitRootDirectory deletes the project
-            // folder again; CopyFontBin and the vector copy recreate or rely on them later.
+            // folder again; CopyFontBin and the vector copy recreate them later.
             exportFontDir = System.IO.Path.Combine(solutionDir, exportAppDir, projectFolder, "resource\\font");
             if (!Directory.Exists(exportFontDir))
             {
@@ -87,8 +87,11 @@ namespace SolriTor.GUIProject.Manager
         public bool Export(ref string binFile, bool isNoXmlMode)
         {
             // 1.copy Simulate source file to root/app/ folder,For data with changes
-            InitRootDirectory(System.IO.Path.Combine(solutionDir, exportAppDir), isNoXmlMode);
-            InitRootDirectory(System.IO.Path.Combine(solutionDir, simulateAppDir), isNoXmlMode);
+            if (!InitRootDirectory(System.IO.Path.Combine(solutionDir, exportAppDir), isNoXmlMode)
+                || !InitRootDirectory(System.IO.Path.Combine(solutionDir, simulateAppDir), isNoXmlMode))
+            {
+                return false;
+            }
 
             // 2. image convert
             bool result = ImageConvert(true);
@@ -113,7 +116,9 @@ namespace SolriTor.GUIProject.Manager
                 });
                 return false;
             }
-            // Copy vector font files to Export and Simulate font folders
+            // Copy vector font files to Export and Simulate font folders; InitRootDirectory has
+            // deleted the Simulate one with its project folder.
+            Directory.CreateDirectory(simulateFontDir);
             foreach (DFont font in UISelectableFontManager.FontCollection.Where(item => item.IsVector))
             {
                 string srcPath = System.IO.Path.Combine(fontToolDir, "Font", font.FontTTF);
@@ -174,16 +179,15 @@ namespace SolriTor.GUIProject.Manager
             {
                 File.Delete(srcPath);
             }
-            ROMFSPack(exportFolder + @"\root", outFolder);
-            // binFile is only set after a pack run; it keeps the caller's value when Export
-            // returns false earlier.
+            result = ROMFSPack(exportFolder + @"\root", outFolder);
+            // binFile is only set after a successful pack run; it keeps the caller's value when
+            // Export returns false.
             if (result)
             {
                 binFile = exportBinFile;
             }
             string srcResourcePath = System.IO.Path.Combine(exportFolder, "resource_8772f.h");
-            // In XML mode a missing header is not a failure here, but the following File.Move then
-            // throws.
+            // In XML mode a missing header is not a failure; there is nothing to rename then.
             if (!File.Exists(srcResourcePath) && isNoXmlMode)
             {
                 return false;
@@ -191,7 +195,10 @@ namespace SolriTor.GUIProject.Manager
             string destResourcePath = System.IO.Path.Combine(exportFolder, @"resource.h");
             // File.Move throws if resource.h already exists, so the .h cleanup above must run
             // first.
-            File.Move(srcResourcePath, destResourcePath);
+            if (File.Exists(srcResourcePath))
+            {
+                File.Move(srcResourcePath, destResourcePath);
+            }
             return result;
         }
 
@@ -448,13 +455,14 @@ namespace SolriTor.GUIProject.Manager
             Process process = new Process();
             process.StartInfo = processInfo;
             process.Start();
-            // Standard output is read to the end before WaitForExit so a full redirected pipe
-            // cannot stall the child process.
+            // Standard error is drained in the background and standard output is read to the end
+            // before WaitForExit, so a full redirected pipe cannot stall the child process.
+            process.BeginErrorReadLine();
             string output = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
             int result = process.ExitCode;
             process.Close();
-            // The exit code is returned, but Export ignores it and reports its own result.
+            // A nonzero exit code fails the export.
             if (result != 0)
             {
                 return false;
@@ -470,6 +478,8 @@ namespace SolriTor.GUIProject.Manager
         /// </summary>
         /// <param name="slnAppDir">root/app folder</param>
         /// <param name="isNoXmlMode"></param>
+        /// <returns>false when the project folder stays locked or, in XML mode, the system folder
+        /// is missing</returns>
         private bool InitRootDirectory(string slnAppDir, bool isNoXmlMode)
         {
             //root/app/ children folder
@@ -482,8 +492,9 @@ namespace SolriTor.GUIProject.Manager
                 string projectAppDir = slnAppDir + "\\" + projectFolder;
                 if (Directory.Exists(projectAppDir))
                 {
-                    // Retries the recursive delete until it succeeds; a file that stays locked
-                    // keeps this loop spinning forever.
+                    // Retries the recursive delete for a second, for a file let go a moment later;
+                    // a file that stays locked, e.g. by a running simulator, fails the init.
+                    int deleteTries = 0;
                     while (true)
                     {
                         try
@@ -496,6 +507,11 @@ namespace SolriTor.GUIProject.Manager
                         }
                         catch
                         {
+                            if (++deleteTries >= 10)
+                            {
+                                return false;
+                            }
+                            System.Threading.Thread.Sleep(100);
                             continue;
                         }
                         break;
@@ -519,13 +535,13 @@ namespace SolriTor.GUIProject.Manager
             }
             if (!isNoXmlMode)
             {
-                // simulateSystemDir is relative, so it resolves against the process working
-                // directory, not the exe folder.
-                if (!Directory.Exists(simulateSystemDir))
+                // simulateSystemDir is relative to the exe folder, not the working directory.
+                string systemTemplateDir = System.IO.Path.Combine(CommonUtil.CurrentExeDir, simulateSystemDir);
+                if (!Directory.Exists(systemTemplateDir))
                 {
                     return false;
                 }
-                CopyUtil.CopyFolder(simulateSystemDir, slnAppDir);
+                CopyUtil.CopyFolder(systemTemplateDir, slnAppDir);
             }
             return true;
         }

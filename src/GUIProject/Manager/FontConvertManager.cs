@@ -121,8 +121,9 @@ namespace SolriTor.GUIProject.Manager
             process.StartInfo.RedirectStandardError = true;
             process.StartInfo.CreateNoWindow = true;
             process.Start();
-            // Stdout is read to the end before waiting for the exit code. Stderr is redirected but
-            // never read, so a tool that writes a lot to stderr can stall.
+            // Stdout is read to the end before waiting for the exit code. Stderr is drained in the
+            // background, so a tool that writes a lot to it cannot stall.
+            process.BeginErrorReadLine();
             var info = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
             int ret = process.ExitCode;

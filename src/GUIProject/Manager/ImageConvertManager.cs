@@ -77,10 +77,10 @@ namespace SolriTor.GUIProject.Manager
                 // 1 signals a missing source file; other values come from the native Convert.
                 return 1;
             }
-            // GetDirectoryName returns empty for a bare file name, and CreateDirectory would then
-            // throw.
+            // GetDirectoryName returns empty for a bare file name, which names the working
+            // directory and needs no creating.
             string outputPath = Path.GetDirectoryName(outputImageFile);
-            if (!Directory.Exists(outputPath))
+            if (outputPath != string.Empty && !Directory.Exists(outputPath))
             {
                 Directory.CreateDirectory(outputPath);
             }

@@ -75,8 +75,8 @@ namespace SolriTor.GUIProject.Manager
 
 
         /// <summary>
-        /// Any read or parse failure is swallowed and the previous model is returned, which is null
-        /// if none was loaded before. CurrentPartNum changes only when parsing succeeds.
+        /// Any read or parse failure is swallowed and null is returned; the previous model stays
+        /// held. CurrentPartNum changes only when parsing succeeds.
         /// </summary>
         public ProjectXmModel LoadProjectModel(string prjPath)
         {
@@ -92,6 +92,7 @@ namespace SolriTor.GUIProject.Manager
             }
             catch (Exception)
             {
+                return null;
             }
 
             return projectModel;

@@ -37,7 +37,7 @@ namespace SolriTor.GUIProject.Manager
         private string projectName = string.Empty;
         private string projectFolder = String.Empty;
         private readonly string simulateAppDir = @"Simulate\root\app";
-        private readonly string simulateSystemDir = @"Helper\Simulator\root\app\system";
+        private readonly string simulateSystemDir = Path.Combine(CommonUtil.CurrentExeDir, @"Helper\Simulator\root\app\system");
         private string projectDir = string.Empty;
         private string fontToolDir = string.Empty;
 
@@ -85,8 +85,6 @@ namespace SolriTor.GUIProject.Manager
                 });
                 return;
             }
-            // simulateSystemDir is relative, so it resolves against the process current directory,
-            // not the exe folder.
             if (!Directory.Exists(sysPath) && !Directory.Exists(simulateSystemDir))
             {
                 Application.Current.Dispatcher.Invoke(() =>
@@ -152,6 +150,8 @@ namespace SolriTor.GUIProject.Manager
             Process process = new Process { StartInfo = startInfo };
             process.Start();
             // Blocks the calling thread until the simulator exits; the exit code is not used.
+            // Standard error is drained in the background, so a full pipe cannot stall it.
+            process.BeginErrorReadLine();
             var info = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
             int ret = process.ExitCode;

@@ -200,8 +200,8 @@ namespace SolriTor.GUIProject.Manager
             if (objIndex >= 0)
             {
                 // Skips moves that leave the order unchanged, checked against indexes before
-                // removal.
-                if (((objIndex == moveIndex) && isInsertBefore)
+                // removal: a drop on the node itself, before or after.
+                if ((objIndex == moveIndex)
                     || ((objIndex == (moveIndex - 1)) && !isInsertBefore))
                 {
                     return;

@@ -138,8 +138,9 @@ namespace SolriTor.GUIProject.Manager
             int moveIndex = parentTreeNode.ChildNodes.FindIndex(moveTreeNode);
             if (objIndex >= 0)
             {
-                // Both cases leave the node where it already is, so nothing is changed.
-                if ((objIndex == moveIndex && isInsertBefore)
+                // A drop on the node itself, or after its previous sibling, leaves the node where it
+                // already is, so nothing is changed.
+                if (objIndex == moveIndex
                     || (objIndex == (moveIndex - 1) && !isInsertBefore))
                 {
                     return;

@@ -40,5 +40,15 @@ namespace SolriTor.Tests
             Assert.Null(helper.Redo());
             Assert.Equal(2, helper.UndoCount());
         }
+
+        /// <summary>
+        /// Paste raises the copy notice; with no designer listening (it leaves on unload) nothing
+        /// happens.
+        /// </summary>
+        [Fact]
+        public void CopyNoticeWithNoListenerDoesNothing()
+        {
+            DControlAction.NotifyDControlCopy(this, new DControlEventArgs(null, new object()));
+        }
     }
 }

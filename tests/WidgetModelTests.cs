@@ -1,8 +1,10 @@
+using System.Collections.ObjectModel;
 using System.Text;
 using System.Xml;
 using SolriTor.GUIProject.Manager;
 using SolriTor.GUIProject.Manager.Resources;
 using SolriTor.PRIVEVIOWidget.Model;
+using SolriTor.PRIVEVIOWidget.Widget;
 using SolriTor.Utils.Xml;
 using Xunit;
 
@@ -165,6 +167,41 @@ namespace SolriTor.Tests
             manager.InsertNode(parent, a, null);
             Assert.Equal(new[] { a, b, c, d }, parent.ChildNodes);
             Assert.Same(parent, a.ParentNode);
+        }
+
+        /// <summary>
+        /// A widget in the logic tree, without the WPF control around it.
+        /// </summary>
+        private class Item : IDesignerItem
+        {
+            public IDesignerItem LogicParentItem { get; set; }
+            public ObservableCollection<IDesignerItem> LogicChildItems { get; set; } = new ObservableCollection<IDesignerItem>();
+            public double ActualX { get; set; }
+            public double ActualY { get; set; }
+            public bool IsSelectable { get; set; }
+            public bool IsControlSelected { get; set; }
+            public bool IsActualContainer { get; set; }
+            public WidgetTreeNode LogicTreeNode { get; set; }
+            public void AddChildItem(IDesignerItem child) { }
+            public void RemoveChildItem(IDesignerItem child) { }
+            public int GetMaxZIndex() { return 0; }
+            public void AttachDataContext(object data) { }
+        }
+
+        /// <summary>
+        /// A widget is drawn on its nearest logic ancestor that is an actual container; with none
+        /// above it there is no container.
+        /// </summary>
+        [Fact]
+        public void ActualContainerIsTheNearestContainerAbove()
+        {
+            Item screen = new Item { IsActualContainer = true };
+            Item image = new Item { LogicParentItem = screen };
+            Item text = new Item { LogicParentItem = image };
+            Assert.Same(screen, text.FindActualContainer());
+
+            screen.IsActualContainer = false;
+            Assert.Null(text.FindActualContainer());
         }
     }
 }

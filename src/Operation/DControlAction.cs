@@ -52,7 +52,7 @@ namespace SolriTor.Operation
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        public static void NotifyDControlCopy(object sender, DControlEventArgs e) => CopyDControlEvent(sender, e);
+        public static void NotifyDControlCopy(object sender, DControlEventArgs e) => CopyDControlEvent?.Invoke(sender, e);
 
         /// <summary>
         /// 通知控件被选中

@@ -119,14 +119,13 @@ namespace SolriTor.Operation
                 _helper.PushToRedoStack(undo);
 
                 // The background trigger is switched off while the values are restored and
-                // switched back on afterwards; this line and the matching one below have no null
-                // check, unlike the calls around them.
-                dataContext.SetBackgroudTrigger(false);
+                // switched back on afterwards.
+                dataContext?.SetBackgroudTrigger(false);
 
                 foreach (KeyValuePair<string, object> pair in obj.PropertyNameValuePairs)
                     dataContext?.SetPropertyValue(pair.Key, pair.Value);
 
-                dataContext.SetBackgroudTrigger(true);
+                dataContext?.SetBackgroudTrigger(true);
 
                 return;
             }
@@ -295,7 +294,7 @@ namespace SolriTor.Operation
                 foreach (KeyValuePair<string, object> pair in obj.PropertyNameValuePairs)
                     dataContext?.SetPropertyValue(pair.Key, pair.Value);
 
-                dataContext.SetBackgroudTrigger(true);
+                dataContext?.SetBackgroudTrigger(true);
 
                 return;
             }

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
+using System.Windows.Media;
 
 namespace SolriTor.Operation
 {
@@ -11,7 +12,8 @@ namespace SolriTor.Operation
     public class BaseDecorator : Thumb
     {
         /// <summary>
-        /// Cached adorner; null means none has been added to the layer yet, or it was hidden.
+        /// Cached adorner; null means none has been added to the layer yet, or it was hidden and
+        /// taken out of the layer.
         /// </summary>
         protected Adorner adorner;
         public static readonly DependencyProperty ShowDecoratorProperty = DependencyProperty.Register(
@@ -86,12 +88,13 @@ namespace SolriTor.Operation
         //隐藏装饰器
         private void HideAdorner()
         {
-            // Clearing the reference means the next show goes through the layer path again; the
-            // collapsed adorner stays in the layer.
+            // The adorner leaves the layer that holds it before the reference is cleared, so the
+            // next show, which goes through the layer path again, does not pile up adorners.
             if (adorner != null)
             {
                 
                     adorner.Visibility = Visibility.Collapsed;
+                (VisualTreeHelper.GetParent(adorner) as AdornerLayer)?.Remove(adorner);
                 adorner = null;
             }
         }
@@ -138,7 +141,8 @@ namespace SolriTor.Operation
     public class ResizeDecorator : BaseDecorator
     {
         /// <summary>
-        /// A new adorner is built on every show, since HideAdorner drops the reference.
+        /// A new adorner is built on every show, since HideAdorner takes the last one out of the
+        /// layer and drops the reference.
         /// </summary>
         protected override Adorner GetAdorner(Control designerItem) => new ResizeAdorner(designerItem);
     }

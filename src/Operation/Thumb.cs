@@ -200,8 +200,8 @@ namespace SolriTor.Operation
         private DScreen designerCanvas;
 
         /// <summary>
-        /// Caches the item and its parent screen for the whole drag and stores w and h for undo;
-        /// data must not be null here.
+        /// Caches the item and its parent screen for the whole drag and stores x, y, w and h for
+        /// undo, since the top and left handles move the item too; data must not be null here.
         /// </summary>
         private void ResizeThumb_DragStarted(object sender, DragStartedEventArgs e)
         {
@@ -212,6 +212,8 @@ namespace SolriTor.Operation
             }
             DesignerItemData data = (DataContext as FrameworkElement)?.DataContext as DesignerItemData;
             Dictionary<string, object> dic = new Dictionary<string, object>();
+            dic.Add("x", data.GetPropertyValue("x"));
+            dic.Add("y", data.GetPropertyValue("y"));
             dic.Add("w", data.GetPropertyValue("w"));
             dic.Add("h", data.GetPropertyValue("h"));
             dPropertyChangedObject = new DPropertyChangedObject()
@@ -266,8 +268,10 @@ namespace SolriTor.Operation
 
                 foreach (Control item in designerCanvas.CurrentSelection)
                 {
-                    minLeft = Math.Min(Canvas.GetLeft(item), minLeft);
-                    minTop = Math.Min(Canvas.GetTop(item), minTop);
+                    // An unset Canvas.Left or Canvas.Top reads as NaN and is taken as 0, as in
+                    // DragThumb, here and where the top and left handles move the item below.
+                    minLeft = Math.Min(Double.IsNaN(Canvas.GetLeft(item)) ? 0 : Canvas.GetLeft(item), minLeft);
+                    minTop = Math.Min(Double.IsNaN(Canvas.GetTop(item)) ? 0 : Canvas.GetTop(item), minTop);
 
                     // How far the smallest item can shrink; for example, with ActualHeight 50 and
                     // MinHeight 20 the limit is 30.
@@ -289,7 +293,7 @@ namespace SolriTor.Operation
 
                                 // The top moves and the height changes by the same amount, so the
                                 // bottom edge stays where it was.
-                                Canvas.SetTop(item, Canvas.GetTop(item) + height);
+                                Canvas.SetTop(item, (Double.IsNaN(Canvas.GetTop(item)) ? 0 : Canvas.GetTop(item)) + height);
                                 item.Height = item.ActualHeight - height;
                                 break;
                             }
@@ -308,7 +312,7 @@ namespace SolriTor.Operation
                         case HorizontalAlignment.Left:
                             {
                                 double width = Math.Min(Math.Max(-minLeft, e.HorizontalChange), minDeltaHorizontal);
-                                Canvas.SetLeft(item, Canvas.GetLeft(item) + width);
+                                Canvas.SetLeft(item, (Double.IsNaN(Canvas.GetLeft(item)) ? 0 : Canvas.GetLeft(item)) + width);
                                 item.Width = item.ActualWidth - width;
                                 break;
                             }

@@ -130,11 +130,12 @@ namespace SolriTor.PRIVEVIOWidget.Model
             }
         }
         /// <summary>
-        /// Clears the image when its backing file has been deleted from disk.
+        /// Clears the image when its backing file has been deleted from disk. No image, or an
+        /// image that is not a bitmap and so has no file, is left as it is.
         /// </summary>
         public void UpdateImage()
         {
-            if (file == null)
+            if (!(file is System.Windows.Media.Imaging.BitmapImage))
                 return;
 
             var sFilePath = ((System.Windows.Media.Imaging.BitmapImage)image).UriSource.LocalPath;

@@ -12,7 +12,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
         private string dColor = "#ffffffff";
         [CustomizedCategory("Appearance")]
         [DisplayName("Font Color(RGBA)")]
-        [RegularExpression("#[0x[0-9|a-f|A-F]{8}", ErrorMessage = "Font Color(RGBA) format error.")]
+        [RegularExpression("#[0-9a-fA-F]{8}", ErrorMessage = "Font Color(RGBA) format error.")]
         public string color
         {
             get => dColor;

@@ -116,13 +116,14 @@ namespace SolriTor.PRIVEVIOWidget.Model
             fs.SetLength(0);
             XmlWriterSettings settings = new XmlWriterSettings();
             settings.Indent = true;
+            settings.CloseOutput = true;
             using (XmlWriter writer = XmlWriter.Create(fs, settings))
             {
                 tempXmlDoc.WriteTo(writer);
             }
 
-            // Disposing the XmlWriter already closes the underlying stream by default, so this
-            // Close is a second close.
+            // Disposing the XmlWriter already closes the underlying stream (CloseOutput), also when
+            // writing throws, so this Close is a second close.
             fs.Close();
 
             return 0;

@@ -116,13 +116,14 @@ namespace SolriTor.PRIVEVIOWidget.Widget
 
         /// <summary>
         /// Descendants are removed first, while the child's logical links still lead to their real
-        /// containers.
+        /// containers. A child still waiting for the template leaves the buffered list too.
         /// </summary>
         public override void RemoveChildItem(IDesignerItem child)
         {
             RemoveChildrenFromContainer(child.LogicChildItems);
 
             Container?.Children.Remove((UIElement)child);
+            tempSavedItem.Remove(child);
             child.LogicParentItem = null;
             LogicChildItems.Remove(child);
         }

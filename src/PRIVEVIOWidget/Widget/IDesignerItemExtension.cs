@@ -90,12 +90,16 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         /// <summary>
         /// 寻找"逻辑父节点"
         /// </summary>
-        /// <returns></returns>
+        /// <returns>null when no logic ancestor is an actual container</returns>
         public static IDesignerItem FindActualContainer(this IDesignerItem item)
         {
             var parent = item.LogicParentItem; //递归寻找”逻辑树“上的节点
             IDesignerItem container = null;
 
+            if (parent == null)
+            {
+                return null;
+            }
             if (parent.IsActualContainer)
             {
                 return parent;

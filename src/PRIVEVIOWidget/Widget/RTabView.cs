@@ -62,18 +62,18 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         {
             get
             {
-                return (bool)GetValue(IsSelectedProperty);
+                return (bool)GetValue(IsControlSelectedProperty);
             }
             set
             {
                 if (IsSelectable && value)
                 {
-                    SetValue(IsSelectedProperty, true);
+                    SetValue(IsControlSelectedProperty, true);
                     Operation.DControlAction.NotifyDControlSelected(this, null);
                 }
                 else
                 {
-                    SetValue(IsSelectedProperty, false);
+                    SetValue(IsControlSelectedProperty, false);
                 }
             }
         }
@@ -236,8 +236,10 @@ namespace SolriTor.PRIVEVIOWidget.Widget
                         Container.Children.RemoveAt(num);
                     }
                 }
+                // A child still waiting for the template leaves the buffered list too.
+                tempSavedTab.Remove(child);
                 // Descendants were flattened onto the same Container by SafeAddItems, so they are
-                // removed with the child.
+                // removed with the child, from Container or from the buffered list.
                 RemoveChildItems(child.LogicChildItems);
             }
         }
@@ -251,7 +253,8 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         {
             foreach (var item in items)
             {
-                Container.Children.Remove((UIElement)item);
+                Container?.Children.Remove((UIElement)item);
+                tempSavedTab.Remove(item);
                 RemoveChildItems(item.LogicChildItems);
             }
         }
@@ -284,8 +287,8 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         /// <summary>
         /// The first selection change only records the tab, because its children were added
         /// directly; from then on the old tab's children are taken off Container and the new tab's
-        /// children are put on it. RemoveChildItem with a non-tab child only changes Container, so
-        /// enumerating tab.LogicChildItems here does not modify it.
+        /// children are put on it. RemoveChildItem with a non-tab child only changes Container and
+        /// the buffered list, so enumerating tab.LogicChildItems here does not modify it.
         /// </summary>
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
         {
@@ -679,7 +682,7 @@ namespace SolriTor.PRIVEVIOWidget.Widget
                 if (child.LogicParentItem == null)
                 {
                     child.LogicParentItem = logicParent;
-                    logicParent.LogicChildItems.Add(child);
+                    logicParent.LogicChildItems.SafeAdd(child);
                 }
 
                 //Visual relationship

@@ -97,7 +97,7 @@ namespace SolriTor.Tests
             DImageSeekBarData bar = new DImageSeekBarData { orientation = DOrientation.vertical, folder = folder, h = 80 };
             DTabViewItemData tab = new DTabViewItemData();
             tab.SetIdxIdy(-1, 2);
-            DWinData win = new DWinData { hidden = DFlag.False, y = 7 };
+            DWinData win = new DWinData { hidden = DFlag.True, y = 7 };
 
             DArcData arcLoaded = new DArcData(arc.Name);
             arcLoaded.LoadPropertyData(SaveAndLoad(arc.ConstructPropertyData()));
@@ -113,7 +113,7 @@ namespace SolriTor.Tests
             Assert.Same(folder, barLoaded.folder);
             Assert.Equal(80u, barLoaded.h);
             Assert.Equal(new[] { -1, 2 }, new[] { tabLoaded.idx, tabLoaded.idy });
-            Assert.Equal(DFlag.False, winLoaded.hidden);
+            Assert.Equal(DFlag.True, winLoaded.hidden);
             Assert.Equal(7, winLoaded.y);
             UISelectableImageSetManager.ImageSetCollection.Remove(folder);
         }
@@ -167,6 +167,10 @@ namespace SolriTor.Tests
             manager.InsertNode(parent, a, null);
             Assert.Equal(new[] { a, b, c, d }, parent.ChildNodes);
             Assert.Same(parent, a.ParentNode);
+
+            // A drop after the node itself leaves it where it is.
+            manager.MoveTreeNode(b, b, false);
+            Assert.Equal(new[] { a, b, c, d }, parent.ChildNodes);
         }
 
         /// <summary>

@@ -250,9 +250,9 @@ namespace SolriTor.GUIProject.Manager
                     else if (property.Name == "hidden")
                     {
                         var val = (DFlag)property.GetValue(data);
-                        // The attribute is written only when the flag is False (DWin hides the
+                        // The attribute is written only when the flag is True (DWin hides the
                         // window), and its value is the literal "hidden".
-                        if(val == DFlag.False)
+                        if(val == DFlag.True)
                         {
                             controlElement.SetAttribute(property.Name, "hidden");
                         }

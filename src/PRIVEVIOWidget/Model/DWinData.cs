@@ -8,7 +8,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
     /// </summary>
     public class DWinData : SizableItemData
     {
-        private DFlag dHidden;
+        private DFlag dHidden = DFlag.False;
         [CustomizedCategory("Appearance")]
         [DisplayName("Hidden")]
         public DFlag hidden

@@ -14,7 +14,7 @@ namespace SolriTor.PRIVEVIOWidget.Widget
             "Hidden",
             typeof(DFlag),
             typeof(DWin),
-            new FrameworkPropertyMetadata(DFlag.True, OnHiddenPropertyChanged));
+            new FrameworkPropertyMetadata(DFlag.False, OnHiddenPropertyChanged));
 
         public DFlag Hidden
         {
@@ -25,8 +25,8 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         private static void OnHiddenPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             var win = sender as DWin;
-            // Any value other than DFlag.False counts as visible.
-            bool isVisible = ((DFlag)e.NewValue) == DFlag.False ? false : true;
+            // Any value other than DFlag.True counts as visible.
+            bool isVisible = ((DFlag)e.NewValue) == DFlag.True ? false : true;
             win.LogicChildrenVisible(isVisible);
         }
 

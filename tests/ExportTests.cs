@@ -50,7 +50,7 @@ namespace SolriTor.Tests
         }
 
         [Fact]
-        public void FontConvertWritesTheConfigOfTheLoadedSettingAndTheToolWritesTheFontBin()
+        public async Task FontConvertWritesTheConfigOfTheLoadedSettingAndTheToolWritesTheFontBin()
         {
             PathManager.SolutionDir = slnDir;
             PathManager.ProjectFolder = "demo";
@@ -76,8 +76,8 @@ namespace SolriTor.Tests
                 // The tool says on standard error that it drew no glyph for each of the range's
                 // 20902 codes, more than the pipe holds, while the app reads its standard output.
                 Task<int> title = Task.Run(() => FontConvertManager.FontConvert("Title"));
-                Assert.True(title.Wait(TimeSpan.FromSeconds(60)), "the conversion stalled");
-                Assert.Equal(0, title.Result);
+                Assert.True(title == await Task.WhenAny(title, Task.Delay(TimeSpan.FromSeconds(60))), "the conversion stalled");
+                Assert.Equal(0, await title);
                 JObject json = JObject.Parse(File.ReadAllText(config));
                 Assert.Equal("CP1252", (string)json["pageCfg"][0]);
                 Assert.Equal("0x4E00", (string)json["customCfg"][0]["Item1"]);

@@ -78,7 +78,7 @@ namespace SolriTor
             //要設定一次, 因為ValueChangedEvent 不會觸發
             this.Title = curTitle;
 
-            this.toolBox.ItemsSource = ICFeature.QueryTooBoxItemList(CommonUtil.CurrentPartNum);
+            this.toolBox.ItemsSource = ICFeature.QueryToolBoxItemList(CommonUtil.CurrentPartNum);
 
             if(!Directory.Exists(CommonUtil.FontHelperPath))
             {

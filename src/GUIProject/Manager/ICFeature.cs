@@ -51,7 +51,7 @@ namespace SolriTor.GUIProject.Manager
         /// Returns null, not an empty list, for a family with no palette entry, so callers must
         /// check for null. The list returned is the shared static instance.
         /// </summary>
-        public static List<ToolBoxItemData> QueryTooBoxItemList(PartNumber partNumber)
+        public static List<ToolBoxItemData> QueryToolBoxItemList(PartNumber partNumber)
         {
             ICType curICType = dictPartNumICType[partNumber];
             if (!dictICTypeToolBoxItemData.Keys.Contains(curICType))

@@ -94,7 +94,7 @@ namespace SolriTor
             {
                 var selectedProjectFile = dialog.FileName;
                 // load project model to get project type
-                ProjectXmModel projectXm = ProjectManager.LoadProjectModel(selectedProjectFile);
+                ProjectXmlModel projectXm = ProjectManager.LoadProjectModel(selectedProjectFile);
                 if (projectXm == null)
                 {
                     MessageBox.Show("Broken project file: " + selectedProjectFile, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -298,7 +298,7 @@ namespace SolriTor
             if (historyManager.CheckIfProjectExist(projectPath))
             {
                 // 1. check validation by loading project model to get project type
-                ProjectXmModel projectXm = ProjectManager.LoadProjectModel(projectPath);
+                ProjectXmlModel projectXm = ProjectManager.LoadProjectModel(projectPath);
                 if (projectXm == null)
                 {
                     MessageBox.Show("Broken project file: " + projectPath, "Error", MessageBoxButton.OK, MessageBoxImage.Error);

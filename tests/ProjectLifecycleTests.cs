@@ -32,7 +32,7 @@ namespace SolriTor.Tests
             return manager.CreateProject(new CreateProjectModel { PartNum = PartNumber.RTL8763E, SolutionDir = slnDir, ProjectName = name, IsNoXmlMode = true });
         }
 
-        private static ProjectXmModel Reload(string prjPath)
+        private static ProjectXmlModel Reload(string prjPath)
         {
             return new PRIVEVIOProjectManager().LoadProjectModel(prjPath);
         }
@@ -134,7 +134,7 @@ namespace SolriTor.Tests
             manager.UpdateFontSetting(PathManager.QueryPRIVEVIOFontResFilePath());
             manager.UpdateImageSetting(PathManager.QueryPRIVEVIOImageSettingResFilePath());
 
-            ProjectXmModel saved = Reload(PathManager.QueryPRIVEVIOPrjPath());
+            ProjectXmlModel saved = Reload(PathManager.QueryPRIVEVIOPrjPath());
             Assert.Equal(new[] { "demo.rtkui" }, saved.uiGroup.UIItems);
             Assert.Equal(new[] { "font.rtkres" }, saved.resourceGroup.FontSettings);
             Assert.Equal(new[] { "image.rtkres" }, saved.resourceGroup.ImageSettings);

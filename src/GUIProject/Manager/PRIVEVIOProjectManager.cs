@@ -16,7 +16,7 @@ namespace SolriTor.GUIProject.Manager
     /// </summary>
     public class PRIVEVIOProjectManager
     {
-        private ProjectXmModel projectModel = null;
+        private ProjectXmlModel projectModel = null;
 
         public PRIVEVIOProjectManager()
         {
@@ -48,7 +48,7 @@ namespace SolriTor.GUIProject.Manager
                 return CreateProjectRst.InvalidPath;
             }
 
-            projectModel = new ProjectXmModel();
+            projectModel = new ProjectXmlModel();
             projectModel.toolsVersion = createModel.ToolVersion;
             projectModel.copyRight = "Daltazo";
             projectModel.chipType = (int)createModel.PartNum;
@@ -64,7 +64,7 @@ namespace SolriTor.GUIProject.Manager
                 File.Create(jsTmpFile).Dispose();
             }
 
-            int saveRst = SimpleXmlUtil.SaveXml<ProjectXmModel>(prjPath, projectModel);
+            int saveRst = SimpleXmlUtil.SaveXml<ProjectXmlModel>(prjPath, projectModel);
             if (saveRst != 0)
             {
                 return CreateProjectRst.OtherError;
@@ -78,7 +78,7 @@ namespace SolriTor.GUIProject.Manager
         /// Any read or parse failure is swallowed and null is returned; the previous model stays
         /// held. CurrentPartNum changes only when parsing succeeds.
         /// </summary>
-        public ProjectXmModel LoadProjectModel(string prjPath)
+        public ProjectXmlModel LoadProjectModel(string prjPath)
         {
             try
             {
@@ -86,7 +86,7 @@ namespace SolriTor.GUIProject.Manager
                 {
 
                     String xmlStr = sr.ReadToEnd();
-                    projectModel = XmlSerializeHelper.DeSerializer<ProjectXmModel>(xmlStr);
+                    projectModel = XmlSerializeHelper.DeSerializer<ProjectXmlModel>(xmlStr);
                     CommonUtil.CurrentPartNum = (PartNumber)projectModel.chipType;
                 }
             }
@@ -123,7 +123,7 @@ namespace SolriTor.GUIProject.Manager
             PathManager.ProjectFolder = prjPAndNDir.Substring(separator1Index + 1);
             PathManager.SolutionDir = prjPAndNDir.Substring(0, separator1Index);
 
-            return SimpleXmlUtil.SaveXml<ProjectXmModel>(prjPath, projectModel);
+            return SimpleXmlUtil.SaveXml<ProjectXmlModel>(prjPath, projectModel);
         }
 
         /// <summary>
@@ -136,14 +136,14 @@ namespace SolriTor.GUIProject.Manager
             string oriUiPath = PathManager.QueryRTKUIPath();
             string oriJsPath = PathManager.QueryPRIVEVIOJsPath();
 
-            //Modify PrjXmlModel
+            //Modify ProjectXmlModel
             if (projectModel.uiGroup != null)
             {
                 // Keeps only the new ui file name and drops any other entries.
                 projectModel.uiGroup.UIItems = new List<string>() { newProjectName + ".rtkui" };
             }
 
-            int saveRst = SimpleXmlUtil.SaveXml<ProjectXmModel>(oriPrjPath, projectModel);
+            int saveRst = SimpleXmlUtil.SaveXml<ProjectXmlModel>(oriPrjPath, projectModel);
             if (saveRst != 0)
             {
                 return saveRst;
@@ -183,7 +183,7 @@ namespace SolriTor.GUIProject.Manager
             projectModel.chipType = (int)partNum;
 			CommonUtil.CurrentPartNum = partNum;
 
-            return SimpleXmlUtil.SaveXml<ProjectXmModel>(prjPath, projectModel);
+            return SimpleXmlUtil.SaveXml<ProjectXmlModel>(prjPath, projectModel);
         }
 
         public int UpdateUIItem(string uiItemPath)
@@ -198,7 +198,7 @@ namespace SolriTor.GUIProject.Manager
 
             projectModel.uiGroup.UIItems = new List<string>() { uiItemRelativePath };
 
-            return SimpleXmlUtil.SaveXml<ProjectXmModel>(prjPath, projectModel);
+            return SimpleXmlUtil.SaveXml<ProjectXmlModel>(prjPath, projectModel);
         }
 
         public int UpdateFontSetting(string fontItemPath)
@@ -213,7 +213,7 @@ namespace SolriTor.GUIProject.Manager
 
             projectModel.resourceGroup.FontSettings = new List<string>() { fontItemRelativePath };
 
-            return SimpleXmlUtil.SaveXml<ProjectXmModel>(prjPath, projectModel);
+            return SimpleXmlUtil.SaveXml<ProjectXmlModel>(prjPath, projectModel);
         }
 
         public int UpdateImageSetting(string imgItemPath)
@@ -228,7 +228,7 @@ namespace SolriTor.GUIProject.Manager
 
             projectModel.resourceGroup.ImageSettings = new List<string>() { imgItemRelativePath };
 
-            return SimpleXmlUtil.SaveXml<ProjectXmModel>(prjPath, projectModel);
+            return SimpleXmlUtil.SaveXml<ProjectXmlModel>(prjPath, projectModel);
         }
 
         public bool IsNoXmlMode()
@@ -241,7 +241,7 @@ namespace SolriTor.GUIProject.Manager
             string prjPath = PathManager.QueryPRIVEVIOPrjPath();
             projectModel.isNoXmlMode = isNoXmlMode;
 
-            SimpleXmlUtil.SaveXml<ProjectXmModel>(prjPath, projectModel);
+            SimpleXmlUtil.SaveXml<ProjectXmlModel>(prjPath, projectModel);
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 namespace SolriTor.GUIProject.Model
 {
     [XmlRoot("GUIProject")]
-    public class ProjectXmModel
+    public class ProjectXmlModel
     {
         /// <summary>
         /// Public field: XmlSerializer writes it as an element just like the properties.

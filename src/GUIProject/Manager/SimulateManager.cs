@@ -29,10 +29,10 @@ namespace SolriTor.GUIProject.Manager
             fontToolDir = Path.Combine(CommonUtil.CurrentExeDir, @"Helper\Convert_Tools");
         }
 
-        private readonly string rPath = @"Simulate\root";
+        private readonly string simulateRootPath = @"Simulate\root";
         private readonly string simulateAppPath = @"Simulate\root\app";
         private readonly string systemXmlPath = @"Simulate\root\app\system\launcher.xml";
-        private readonly string guiExePath2 = @"Helper\Simulator\gui.exe";
+        private readonly string guiExePath = @"Helper\Simulator\gui.exe";
         private string solutionDir = string.Empty;
         private string projectName = string.Empty;
         private string projectFolder = String.Empty;
@@ -107,7 +107,7 @@ namespace SolriTor.GUIProject.Manager
             // Must follow the copy; it edits the freshly copied launcher.xml and throws if the
             // app/screen node is missing.
             ModifyScreenSize();
-            string realRootDir = Path.Combine(PathManager.SolutionDir, rPath);
+            string realRootDir = Path.Combine(PathManager.SolutionDir, simulateRootPath);
             Simulate(realRootDir);
         }
 
@@ -139,7 +139,7 @@ namespace SolriTor.GUIProject.Manager
         {
             ProcessStartInfo startInfo = new ProcessStartInfo();
             startInfo.WorkingDirectory = Path.Combine(CommonUtil.CurrentExeDir, @"Helper\Simulator");
-            startInfo.FileName = Path.Combine(CommonUtil.CurrentExeDir, guiExePath2);
+            startInfo.FileName = Path.Combine(CommonUtil.CurrentExeDir, guiExePath);
             startInfo.UseShellExecute = false;
             startInfo.RedirectStandardInput = true;
             startInfo.RedirectStandardOutput = true;

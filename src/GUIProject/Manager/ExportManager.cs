@@ -293,16 +293,16 @@ namespace SolriTor.GUIProject.Manager
             {
                 // Target is the project folder under Simulate\root\app, mirroring the Export
                 // layout.
-                string destFolder1 = System.IO.Path.Combine(solutionDir, simulateAppDir, projectFolder);
+                string simulateProjectDir = System.IO.Path.Combine(solutionDir, simulateAppDir, projectFolder);
                 // The non-export pass copies what the export pass wrote, so it must run after
                 // ImageConvert(true); a missing export resource folder fails it.
                 if (Directory.Exists(destFolder))
                 {
-                    if (!Directory.Exists(destFolder1))
+                    if (!Directory.Exists(simulateProjectDir))
                     {
-                        Directory.CreateDirectory(destFolder1);
+                        Directory.CreateDirectory(simulateProjectDir);
                     }
-                    CopyUtil.CopyFolder(destFolder, destFolder1);
+                    CopyUtil.CopyFolder(destFolder, simulateProjectDir);
                 }
                 else
                 {

@@ -332,15 +332,15 @@ namespace SolriTor.GUIProject.Manager
                 return ImageConvertManager.DefaultSetting;
             }
             string settingKey = imageConvertSettingInfo.ImageSettingName;
-            ImageConfigData _imageConfigData = imageConfigDatas.Where(item => item.ImageSettingName == settingKey).FirstOrDefault();
+            ImageConfigData imageConfigData = imageConfigDatas.Where(item => item.ImageSettingName == settingKey).FirstOrDefault();
 
-            if (_imageConfigData == null)
+            if (imageConfigData == null)
             {
                 return ImageConvertManager.DefaultSetting;
             }
             else
             {
-                return _imageConfigData.ImageConvertSetting;
+                return imageConfigData.ImageConvertSetting;
             }
         }
 
@@ -501,8 +501,8 @@ namespace SolriTor.GUIProject.Manager
                         {
                             if (Directory.Exists(projectAppDir))
                             {
-                                DirectoryInfo _di = new DirectoryInfo(projectAppDir);
-                                _di.Delete(true);
+                                DirectoryInfo dirInfo = new DirectoryInfo(projectAppDir);
+                                dirInfo.Delete(true);
                             }
                         }
                         catch
@@ -530,8 +530,8 @@ namespace SolriTor.GUIProject.Manager
             // carry no system files.
             if (Directory.Exists(systemdir))
             {
-                DirectoryInfo _di = new DirectoryInfo(systemdir);
-                _di.Delete(true);
+                DirectoryInfo dirInfo = new DirectoryInfo(systemdir);
+                dirInfo.Delete(true);
             }
             if (!isNoXmlMode)
             {

@@ -116,12 +116,12 @@ namespace SolriTor.GUIProject.Manager
             }
 
             PathManager.ProjectName = Path.GetFileNameWithoutExtension(prjPath);
-            string prjPAndNDir = Path.GetDirectoryName(prjPath);
+            string prjDir = Path.GetDirectoryName(prjPath);
             // Splits on a backslash only. For C:\Sln\Prj\a.rtkprj the folder is Prj and the
             // solution dir is C:\Sln.
-            int separator1Index = prjPAndNDir.LastIndexOf("\\");
-            PathManager.ProjectFolder = prjPAndNDir.Substring(separator1Index + 1);
-            PathManager.SolutionDir = prjPAndNDir.Substring(0, separator1Index);
+            int separatorIndex = prjDir.LastIndexOf("\\");
+            PathManager.ProjectFolder = prjDir.Substring(separatorIndex + 1);
+            PathManager.SolutionDir = prjDir.Substring(0, separatorIndex);
 
             return SimpleXmlUtil.SaveXml<ProjectXmlModel>(prjPath, projectModel);
         }

@@ -28,8 +28,8 @@ namespace SolriTor.Utils
             // failure stays.
             try
             {
-                var sourceFolderUrl = Path.GetFileName(sourceFolder);
-                string destfolderdir = Path.Combine(destFolder, sourceFolderUrl);
+                var sourceFolderName = Path.GetFileName(sourceFolder);
+                string destfolderdir = Path.Combine(destFolder, sourceFolderName);
                 string[] filenames = Directory.GetFileSystemEntries(sourceFolder);
                 foreach (string file in filenames)// 遍历所有的文件和目录
                 {
@@ -48,7 +48,7 @@ namespace SolriTor.Utils
 
                     else // 否则直接copy文件
                     {
-                        string srcfileName = Path.Combine(destfolderdir, Path.GetFileName(file));
+                        string destFileName = Path.Combine(destfolderdir, Path.GetFileName(file));
 
                         // The destination folder is created only when a file is found, so an empty
                         // source folder creates nothing.
@@ -57,7 +57,7 @@ namespace SolriTor.Utils
                             Directory.CreateDirectory(destfolderdir);
                         }
 
-                        File.Copy(file, srcfileName,true);
+                        File.Copy(file, destFileName,true);
                     }
                 }
                 return 0;

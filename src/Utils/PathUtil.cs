@@ -18,8 +18,8 @@ namespace SolriTor.Utils
             
             Uri baseUri = new Uri(basePath);
 
-            Uri oBjUri = new Uri(objPath);
-            string relativeStr = baseUri.MakeRelativeUri(oBjUri).ToString();
+            Uri objUri = new Uri(objPath);
+            string relativeStr = baseUri.MakeRelativeUri(objUri).ToString();
             return Uri.UnescapeDataString(relativeStr);
         }
 

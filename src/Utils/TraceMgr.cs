@@ -10,20 +10,20 @@ namespace SolriTor.Utils
     {
         public static void TraceError(string log)
         {
-            string s = DateTime.Now.ToString("yyyy/MM/dd-HH:mm:ss.fff");
-            System.Diagnostics.Trace.TraceError(string.Format("{0} {1}", s, log));
+            string timestamp = DateTime.Now.ToString("yyyy/MM/dd-HH:mm:ss.fff");
+            System.Diagnostics.Trace.TraceError(string.Format("{0} {1}", timestamp, log));
         }
 
         public static void TraceInformation(string log)
         {
-            string s = DateTime.Now.ToString("yyyy/MM/dd-HH:mm:ss.fff");
-            System.Diagnostics.Trace.TraceInformation(string.Format("{0} {1}", s, log));
+            string timestamp = DateTime.Now.ToString("yyyy/MM/dd-HH:mm:ss.fff");
+            System.Diagnostics.Trace.TraceInformation(string.Format("{0} {1}", timestamp, log));
         }
 
         public static void TraceWarning(string log)
         {
-            string s = DateTime.Now.ToString("yyyy/MM/dd-HH:mm:ss.fff");
-            System.Diagnostics.Trace.TraceWarning(string.Format("{0} {1}", s, log));
+            string timestamp = DateTime.Now.ToString("yyyy/MM/dd-HH:mm:ss.fff");
+            System.Diagnostics.Trace.TraceWarning(string.Format("{0} {1}", timestamp, log));
         }
     }
 }

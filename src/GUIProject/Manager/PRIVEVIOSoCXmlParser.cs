@@ -58,12 +58,12 @@ namespace SolriTor.GUIProject.Manager
             XmlDeclaration  xmlDec = doc.CreateXmlDeclaration("1.0", "utf-8", null);
             doc.AppendChild(xmlDec);
             XmlElement rootElement = doc.CreateElement("app");
-            StringBuilder sbSomefile = new StringBuilder();
-            sbSomefile.Append(PathManager.ProjectName);
-            sbSomefile.AppendLine();
+            StringBuilder sbInnerText = new StringBuilder();
+            sbInnerText.Append(PathManager.ProjectName);
+            sbInnerText.AppendLine();
             // The project name, followed by a line break, becomes the text content of the root
             // element.
-            rootElement.InnerText = sbSomefile.ToString();
+            rootElement.InnerText = sbInnerText.ToString();
             doc.AppendChild(rootElement);
 
             XmlElement scriptElement = doc.CreateElement("script");
@@ -141,11 +141,11 @@ namespace SolriTor.GUIProject.Manager
                     }
                     else if (property.Name == "Name")
                     {
-                        StringBuilder sbSomefile = new StringBuilder();
-                        sbSomefile.Append(property.GetValue(data).ToString());
-                        sbSomefile.AppendLine();
+                        StringBuilder sbInnerText = new StringBuilder();
+                        sbInnerText.Append(property.GetValue(data).ToString());
+                        sbInnerText.AppendLine();
                         // The widget name becomes the element's text, not an attribute.
-                        controlElement.InnerText = sbSomefile.ToString();
+                        controlElement.InnerText = sbInnerText.ToString();
                     }
                     else if (property.Name == "blendMode")
                     {

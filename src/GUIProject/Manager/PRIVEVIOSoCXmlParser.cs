@@ -222,13 +222,13 @@ namespace SolriTor.GUIProject.Manager
                             FontConvertSetting setting = FontConvertManager.FontConvertSettings[val.UserDefinedFont];
                             if (setting.fontType == FontType.Rasterized)
                             {
-                                string iconFileName = Path.GetFileNameWithoutExtension(setting.fontName);
+                                string fontFileName = Path.GetFileNameWithoutExtension(setting.fontName);
                                 // The path encodes the font's base name, size and render mode. For
                                 // example, "arial.ttf" at size 24 with render mode 4 gives
                                 // arial_size24_bits4_font.bin.
                                 string fontPath = string.Format("app/{0}/resource/font/{1}_size{2:d}_bits{3:d}_font.bin",
                                                                 PathManager.ProjectFolder,
-                                                                iconFileName,
+                                                                fontFileName,
                                                                 setting.fontSet.fontSize,
                                                                 (int)setting.fontSet.renderMode);
                                 controlElement.SetAttribute("font", fontPath);

@@ -120,10 +120,10 @@ namespace SolriTor.GUIProject.Manager
         //check the setting name is present in ImageConfigDatas
         private static bool IsSettingKeyExist(string key)
         {
-            ImageConfigData temp = ImageConvertXmlDataInstance.ImageConfigDatas
+            ImageConfigData configData = ImageConvertXmlDataInstance.ImageConfigDatas
                                 .Where(item => item.ImageSettingName == key)
                                 .FirstOrDefault();
-            if (temp != null)
+            if (configData != null)
                 return true;
             else 
                 return false;
@@ -149,10 +149,10 @@ namespace SolriTor.GUIProject.Manager
             {
                 if (File.Exists(Path.Combine(imagePath, info.ImagePath)))
                 {
-                    ImageConfigData temp = ImageConvertXmlDataInstance.ImageConfigDatas
+                    ImageConfigData configData = ImageConvertXmlDataInstance.ImageConfigDatas
                                             .Where(item => item.ImageSettingName == info.ImageSettingName)
                                             .FirstOrDefault();
-                    if (temp == null)
+                    if (configData == null)
                     {
                         // Empty name marks the entry as unresolved; Update later maps such keys to
                         // DefaultSettingName.

@@ -186,8 +186,8 @@ namespace SolriTor.GUIProject.Manager.Resources
             }
             foreach (var folder in collection)
             {
-                var forderOrDir = GetImageDirInfo(folder.ImageFile, fileOrDirInfo);
-                if (forderOrDir != null)
+                var foundInfo = GetImageDirInfo(folder.ImageFile, fileOrDirInfo);
+                if (foundInfo != null)
                 {
                     return folder;
                 }

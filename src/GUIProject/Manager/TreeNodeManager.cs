@@ -191,7 +191,7 @@ namespace SolriTor.GUIProject.Manager
         public void MoveTreeNode(WidgetTreeNode moveTreeNode, WidgetTreeNode objTreeNode, bool isInsertBefore)
         {
             var parent = moveTreeNode.ParentNode;
-            var parentGapZIndex = parent.ControlLayerIndex;
+            var parentLayerIndex = parent.ControlLayerIndex;
             // objIndex is -1 when the target is not a sibling; that case only does something when
             // the target is the mover's own parent.
             var objIndex = ExtendObservableCollection.FindIndex<WidgetTreeNode>(parent.ChildNodes, objTreeNode);
@@ -221,7 +221,7 @@ namespace SolriTor.GUIProject.Manager
                 // parent layer 10 gives children 10, 11, 12.
                 for (int i = 0; i < parent.ChildNodes.Count; i++)
                 {
-                    UpdateControlLayerIndex(parent.ChildNodes[i], i + parentGapZIndex);
+                    UpdateControlLayerIndex(parent.ChildNodes[i], i + parentLayerIndex);
                 }
             }
             else if (objTreeNode == moveTreeNode.ParentNode)
@@ -231,7 +231,7 @@ namespace SolriTor.GUIProject.Manager
                 parent.InsertBefore(moveTreeNode, parent.FirstChild);
                 for (int i = 0; i < parent.ChildNodes.Count; i++)
                 {
-                    UpdateControlLayerIndex(parent.ChildNodes[i], i + parentGapZIndex);
+                    UpdateControlLayerIndex(parent.ChildNodes[i], i + parentLayerIndex);
                 }
             }
         }

@@ -133,7 +133,7 @@ namespace SolriTor.GUIProject.Manager
         public void MoveTreeNode(WidgetTreeNode moveTreeNode, WidgetTreeNode objTreeNode, bool isInsertBefore)
         {
             WidgetTreeNode parentTreeNode = moveTreeNode.ParentNode;
-            int index = parentTreeNode.ControlLayerIndex;
+            int parentLayerIndex = parentTreeNode.ControlLayerIndex;
             int objIndex = parentTreeNode.ChildNodes.FindIndex(objTreeNode);
             int moveIndex = parentTreeNode.ChildNodes.FindIndex(moveTreeNode);
             if (objIndex >= 0)
@@ -157,7 +157,7 @@ namespace SolriTor.GUIProject.Manager
                 }
                 for (int i = 0; i < parentTreeNode.ChildNodes.Count; i++)
                 {
-                    UpdateControlLayerIndex(parentTreeNode.ChildNodes[i], i + index);
+                    UpdateControlLayerIndex(parentTreeNode.ChildNodes[i], i + parentLayerIndex);
                 }
             }
             else
@@ -169,7 +169,7 @@ namespace SolriTor.GUIProject.Manager
                     parentTreeNode.InsertBefore(moveTreeNode, parentTreeNode.FirstChild);
                     for (int i = 0; i < parentTreeNode.ChildNodes.Count; i++)
                     {
-                        UpdateControlLayerIndex(parentTreeNode.ChildNodes[i], i + index);
+                        UpdateControlLayerIndex(parentTreeNode.ChildNodes[i], i + parentLayerIndex);
                     }
                 }
             }

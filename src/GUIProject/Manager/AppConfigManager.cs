@@ -70,7 +70,7 @@ namespace SolriTor.GUIProject.Manager
                 double appLeft = (SystemParameters.WorkArea.Size.Width - appWidth) / 2;
                 double appTop = (SystemParameters.WorkArea.Size.Height - appHeight) / 2;
 
-                AppConfigData appConfigData = new AppConfigData()
+                return new AppConfigData()
                 {
                     MainWidth = appWidth,
                     MainHeight = appHeight,
@@ -80,7 +80,6 @@ namespace SolriTor.GUIProject.Manager
                     CurSelectedPartNum = PartNumber.RTL8772F,
                     IsNoXmlMode = false
                 };
-                return appConfigData;
             }
             else
             {

@@ -106,8 +106,7 @@ namespace SolriTor.GUIProject.Manager
 			    {
                     // A new enum array holds its default value, so this single entry is the
                     // CompressMode member with value 0.
-                    CompressMode[] cm = new CompressMode[1];
-                    return cm;
+                    return new CompressMode[1];
                 }
                     
             }
@@ -119,8 +118,7 @@ namespace SolriTor.GUIProject.Manager
                 }
                 else
                 {
-                    RLELevel[] rle = new RLELevel[1] { RLELevel.Level1 };
-                    return rle;
+                    return new RLELevel[1] { RLELevel.Level1 };
                 }
             }
             else if (type == typeof(RLERunLength1))
@@ -131,8 +129,7 @@ namespace SolriTor.GUIProject.Manager
                 }
                 else
                 {
-                    RLERunLength1[] rle1 = new RLERunLength1[1] { RLERunLength1.Byte_1 };
-                    return rle1;
+                    return new RLERunLength1[1] { RLERunLength1.Byte_1 };
                 }
             }
             else if (type == typeof(ColorSpace))
@@ -145,8 +142,7 @@ namespace SolriTor.GUIProject.Manager
                     {
                         // As with CompressMode, the single entry is the ColorSpace member with
                         // value 0.
-                        ColorSpace[] cs = new ColorSpace[1];
-                        return cs;
+                        return new ColorSpace[1];
                     }
                 }
 

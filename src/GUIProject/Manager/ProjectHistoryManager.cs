@@ -80,8 +80,7 @@ namespace SolriTor.GUIProject.Manager
 
         public List<string> HistoryProjectPaths()
         {
-            List<string> paths = new List<string>();
-            return paths;
+            return new List<string>();
         }
 
         /// <summary>

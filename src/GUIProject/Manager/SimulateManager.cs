@@ -164,7 +164,7 @@ namespace SolriTor.GUIProject.Manager
             {
                 // Old .bin files are removed first because File.Copy without overwrite throws on
                 // an existing target.
-                var files = Directory.GetFiles(destFolder, "*.bin").Select(t => t = Path.GetFullPath(t)).ToArray();
+                var files = Directory.GetFiles(destFolder, "*.bin").Select(t => Path.GetFullPath(t)).ToArray();
                 foreach (var file in files)
                 {
                     File.Delete(file);

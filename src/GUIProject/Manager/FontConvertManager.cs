@@ -79,7 +79,7 @@ namespace SolriTor.GUIProject.Manager
             // config or running the tool.
             if (fontConvertSetting.fontType == FontType.Vector)
             {
-                return 0;
+                return (int)ConvertStatus.OK;
             }
 
             var customerVals = fontConvertSetting.customerVals;

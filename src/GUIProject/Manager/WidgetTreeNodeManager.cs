@@ -23,8 +23,8 @@ namespace SolriTor.GUIProject.Manager
             if (provider != null)
             {
                 root.SetTreeNodeProvider(provider, provider.GetType());
-                var p = (System.Windows.FrameworkElement)provider;
-                root.SetNodeData(p.DataContext);
+                var element = (System.Windows.FrameworkElement)provider;
+                root.SetNodeData(element.DataContext);
                 provider.LogicTreeNode = root;
             }
             return root;
@@ -32,10 +32,10 @@ namespace SolriTor.GUIProject.Manager
 
         public void CreateChildNode(ITreeNodeProvider parentProvider, ITreeNodeProvider newNodeProvider)
         {
-            System.Windows.FrameworkElement p = newNodeProvider as System.Windows.FrameworkElement;
+            System.Windows.FrameworkElement element = newNodeProvider as System.Windows.FrameworkElement;
             WidgetTreeNode node = CreateNode(parentProvider.LogicTreeNode);
             node.SetTreeNodeProvider(newNodeProvider, newNodeProvider.GetType());
-            node.SetNodeData(p.DataContext);
+            node.SetNodeData(element.DataContext);
             newNodeProvider.LogicTreeNode = node;
         }
 
@@ -45,10 +45,10 @@ namespace SolriTor.GUIProject.Manager
         /// </summary>
         public void CreateAndInsertNode(WidgetTreeNode parentNode, ITreeNodeProvider newNodeProvider, WidgetTreeNode preSiblingNode)
         {
-            System.Windows.FrameworkElement p = newNodeProvider as System.Windows.FrameworkElement;
+            System.Windows.FrameworkElement element = newNodeProvider as System.Windows.FrameworkElement;
             WidgetTreeNode node = new WidgetTreeNode();
             node.SetTreeNodeProvider(newNodeProvider, newNodeProvider.GetType());
-            node.SetNodeData(p.DataContext);
+            node.SetNodeData(element.DataContext);
             newNodeProvider.LogicTreeNode = node;
 
             InsertNode(parentNode, node, preSiblingNode);

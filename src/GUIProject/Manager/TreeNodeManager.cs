@@ -142,15 +142,15 @@ namespace SolriTor.GUIProject.Manager
         private bool IsContained(ObservableCollection<WidgetTreeNode> treeNodes, WidgetTreeNode childNode)
         {
             bool bIsContained = false;
-            foreach (var c in treeNodes)
+            foreach (var node in treeNodes)
             {
-                if (childNode == c)
+                if (childNode == node)
                 {
                     return true;
                 }
                 else
                 {
-                    bIsContained = IsContained(c.ChildNodes, childNode);
+                    bIsContained = IsContained(node.ChildNodes, childNode);
                     if (bIsContained)
                     {
                         return true;

@@ -74,10 +74,10 @@ namespace SolriTor.GUIProject.Manager.Resources
         {
             foreach (var item in ImageResCollection)
             {
-                var query = item.ImageFile.Where(item2 => item2.ImgConvertSettingKey == oldImgSettingKey);
-                foreach (var item2 in query)
+                var query = item.ImageFile.Where(imgFileInfo => imgFileInfo.ImgConvertSettingKey == oldImgSettingKey);
+                foreach (var imgFileInfo in query)
                 {
-                    item2.ImgConvertSettingKey = newImgSettingKey;
+                    imgFileInfo.ImgConvertSettingKey = newImgSettingKey;
                 }
             }
         }
@@ -86,13 +86,13 @@ namespace SolriTor.GUIProject.Manager.Resources
         {
             foreach (var item in ImageResCollection)
             {
-                foreach (var item2 in item.ImageFile)
+                foreach (var imgFileInfo in item.ImageFile)
                 {
-                    if (item2.ImgConvertSettingKey == removedKey)
+                    if (imgFileInfo.ImgConvertSettingKey == removedKey)
                     {
                         // Files whose setting was removed fall back to the default setting rather
                         // than to no setting.
-                        item2.ImgConvertSettingKey = ImageConvertXmlDataManager.DefaultSettingName;
+                        imgFileInfo.ImgConvertSettingKey = ImageConvertXmlDataManager.DefaultSettingName;
                     }
                 }
             }
@@ -103,9 +103,9 @@ namespace SolriTor.GUIProject.Manager.Resources
             bool state = false;
             foreach (var item in ImageResCollection)
             {
-                foreach (var item2 in item.ImageFile)
+                foreach (var imgFileInfo in item.ImageFile)
                 {
-                    if (item2.ImgConvertSettingKey == key)
+                    if (imgFileInfo.ImgConvertSettingKey == key)
                     {
                         state = true;
                     }

@@ -111,13 +111,13 @@ namespace SolriTor.GUIProject.Manager
             }
             FileStream fs = File.Open(binFile, FileMode.OpenOrCreate, FileAccess.Read);
             MD5 md5 = MD5.Create();
-            byte[] blocks = md5.ComputeHash(fs);
+            byte[] hashBytes = md5.ComputeHash(fs);
             md5.Clear();
             fs.Close();
             StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < blocks.Length; i++)
+            for (int i = 0; i < hashBytes.Length; i++)
             {
-                sb.Append(blocks[i].ToString("x2"));
+                sb.Append(hashBytes[i].ToString("x2"));
             }
             // The name is the input name, a dash, and 32 hex characters of the MD5. For example,
             // a_MP.bin becomes a_MP-<md5>.bin.

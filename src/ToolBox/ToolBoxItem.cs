@@ -1,15 +1,9 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using SolriTor.Operation;
 using SolriTor.PRIVEVIOWidget.Model;
-using static System.Windows.FrameworkElement;
-using DW = System.Windows.DragDrop;
-using M = System.Windows.Input.Mouse;
-using MB = System.Windows.Input.MouseButtonEventArgs;
-using MBS = System.Windows.Input.MouseButtonState;
-using ME = System.Windows.Input.MouseEventArgs;
-using DD = System.Windows.DragDropEffects;
 
 namespace SolriTor.ToolBox
 {
@@ -35,16 +29,16 @@ namespace SolriTor.ToolBox
         /// <summary>
         /// Makes WPF look up the ToolBoxItem style rather than the ContentControl style.
         /// </summary>
-        protected override void OnPreviewMouseDown(MB e)
+        protected override void OnPreviewMouseDown(MouseButtonEventArgs e)
         {
             base.OnPreviewMouseDown(e);
             dragStartPoint = new Point?(e.GetPosition(this));
         }
 
-        protected override void OnMouseMove(ME e)
+        protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
-            if (e.LeftButton != MBS.Pressed)
+            if (e.LeftButton != MouseButtonState.Pressed)
                 dragStartPoint = new Point?();
 
             if (!dragStartPoint.HasValue)
@@ -94,7 +88,7 @@ namespace SolriTor.ToolBox
                         break;
                 }
 
-                DW.DoDragDrop(this, drag, DD.Copy);
+                DragDrop.DoDragDrop(this, drag, DragDropEffects.Copy);
             }
         }
     }

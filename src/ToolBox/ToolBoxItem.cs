@@ -32,19 +32,19 @@ namespace SolriTor.ToolBox
         protected override void OnPreviewMouseDown(MouseButtonEventArgs e)
         {
             base.OnPreviewMouseDown(e);
-            dragStartPoint = new Point?(e.GetPosition(this));
+            dragStartPoint = e.GetPosition(this);
         }
 
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
             if (e.LeftButton != MouseButtonState.Pressed)
-                dragStartPoint = new Point?();
+                dragStartPoint = null;
 
             if (!dragStartPoint.HasValue)
                 return;
 
-            Point position = e.GetPosition((IInputElement)this);
+            Point position = e.GetPosition(this);
             // The drag starts once the pointer has moved at least the system drag distance on
             // either axis from the press point.
             if (SystemParameters.MinimumHorizontalDragDistance <= Math.Abs(position.X - dragStartPoint.Value.X) || SystemParameters.MinimumVerticalDragDistance <= Math.Abs(position.Y - dragStartPoint.Value.Y))

@@ -21,14 +21,14 @@ namespace SolriTor.ToolBox
         /// </summary>
         private Point? dragStartPoint = null;
 
+        /// <summary>
+        /// Makes WPF look up the ToolBoxItem style rather than the ContentControl style.
+        /// </summary>
         static ToolBoxItem()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(ToolBoxItem), new FrameworkPropertyMetadata(typeof(ToolBoxItem)));
         }
 
-        /// <summary>
-        /// Makes WPF look up the ToolBoxItem style rather than the ContentControl style.
-        /// </summary>
         protected override void OnPreviewMouseDown(MouseButtonEventArgs e)
         {
             base.OnPreviewMouseDown(e);

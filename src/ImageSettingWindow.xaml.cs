@@ -12,8 +12,8 @@ namespace SolriTor
     public partial class ImageSettingWindow : Window
     {
         /// <summary>
-        /// Never assigned in the code shown, so every handler that writes to it needs it set before
-        /// any control event fires; the constructor's ItemsSource assignments can raise
+        /// Never assigned, so it starts as the default setting and the handlers write the chosen
+        /// options into that; the constructor's ItemsSource assignments can already raise
         /// SelectionChanged.
         /// </summary>
         private ImageConvertSetting imageConvertSetting;

@@ -328,7 +328,7 @@ namespace SolriTor
 
         private void BtnImageConvertSetting_Click(object sender, RoutedEventArgs e)
         {
-            ImageSettingWindow1 dlg = new ImageSettingWindow1(localImgResMgr);
+            ImageSettingListWindow dlg = new ImageSettingListWindow(localImgResMgr);
             dlg.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             dlg.Owner = this;
             isImageSettingWindowOpen = true;
@@ -634,7 +634,7 @@ namespace SolriTor
 
         private void ImageConvertSetting_Click(object sender, RoutedEventArgs e)
         {
-            ImageSettingWindow1 dlg = new ImageSettingWindow1(localImgResMgr);
+            ImageSettingListWindow dlg = new ImageSettingListWindow(localImgResMgr);
             dlg.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             dlg.Owner = this;
             isImageSettingWindowOpen = true;

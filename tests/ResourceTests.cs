@@ -88,7 +88,7 @@ namespace SolriTor.Tests
         }
 
         /// <summary>
-        /// ImageSettingWindow1's rename and delete of a setting an image uses.
+        /// ImageSettingListWindow's rename and delete of a setting an image uses.
         /// </summary>
         [Fact]
         public void RenamingOrRemovingASettingUpdatesItsImages()

@@ -7,7 +7,7 @@ using System.Windows.Controls;
 namespace SolriTor.UserControls
 {
     /// <summary>
-    /// One image convert setting in ImageSettingWindow1: its name and the fields of
+    /// One image convert setting in ImageSettingListWindow: its name and the fields of
     /// ImageSettingWindow, offered as ICFeature.QueryOptions allows for the current chip.
     /// </summary>
     public partial class ImageSetting : UserControl

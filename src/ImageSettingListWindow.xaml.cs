@@ -10,7 +10,7 @@ using SolriTor.UserControls;
 
 namespace SolriTor
 {
-    public partial class ImageSettingWindow1 : Window
+    public partial class ImageSettingListWindow : Window
     {
         /// <summary>
         /// The name manager is seeded from the existing settings in InitImageSettings, so generated
@@ -19,7 +19,7 @@ namespace SolriTor
         private SettingNameMgr imgSetNameMgr = new SettingNameMgr("imageSetting");
         private LocalImageResManager localImgMgr;
         private UISelectableImageConfigManager selectableImageConfigManager = new UISelectableImageConfigManager();
-        public ImageSettingWindow1(LocalImageResManager localImgMgr)
+        public ImageSettingListWindow(LocalImageResManager localImgMgr)
         {
             InitializeComponent();
             this.localImgMgr = localImgMgr;

@@ -35,21 +35,21 @@ namespace SolriTor
                 imgSetNameMgr.AddSetName(imgSetName);
             }
 
-            int num = 0;
+            int index = 0;
             foreach (KeyValuePair<string, ImageConvertSetting> pair in ImageConvertManager.ImageConvertSettingMap)
             {
                 ImageSetting newImgSetting = new ImageSetting(pair.Key, pair.Value);
                 newImgSetting.Margin = new Thickness(0, 0, 0, 10);
                 // The first entry in the map cannot be deleted; this relies on the dictionary's
                 // enumeration order putting the default setting first.
-                if(num == 0)
+                if(index == 0)
                 {
                     newImgSetting.IsRemovableSetting = false;
                 }
                 newImgSetting.DeleteClick += new RoutedEventHandler(ImgSettingControl_DeleteClick);
                 newImgSetting.ImageSettingNameChanged += new RoutedEventHandler(ImgSetting_ImageSettingNameChanged);
                 Stack_ImageSettings.Children.Add(newImgSetting);
-                num++;
+                index++;
             }
             
         }

@@ -29,8 +29,7 @@ namespace SolriTor.Converters
                     Thread.Sleep(100);
                     string directoryName = Path.GetDirectoryName(fontPath);
                     // For "C:\\fonts\\x.ttf" with family "Foo", this gives "C:\\fonts\\#Foo".
-                    var fontFamily = string.Format("{0}\\#{1}", directoryName, familyName);
-                    return fontFamily;
+                    return string.Format("{0}\\#{1}", directoryName, familyName);
                 }
                 catch
                 {

@@ -37,8 +37,9 @@ namespace SolriTor
             {
                 fntSetNameMgr.AddSetName(setName);
             }
-            // True only when CurrentPartNum is 0. The flag is passed to every FontSetting control.
-            bool isRTS28 = CommonUtil.CurrentPartNum == 0 ? true : false;
+            // True only when CurrentPartNum is RTL8772F. The flag is passed to every FontSetting
+            // control.
+            bool isRTS28 = CommonUtil.CurrentPartNum == PartNumber.RTL8772F ? true : false;
             foreach (var item in FontConvertManager.FontConvertSettings)
             {
                 FontSetting fs = new FontSetting(item.Key, item.Value, isRTS28);
@@ -88,7 +89,7 @@ namespace SolriTor
 
         private void Btn_CreateFontSetting_Click(object sender, RoutedEventArgs e)
         {
-            bool isRTS28 = CommonUtil.CurrentPartNum == 0 ? true : false;
+            bool isRTS28 = CommonUtil.CurrentPartNum == PartNumber.RTL8772F ? true : false;
             string setName = fntSetNameMgr.AutoGenerateSetName();
             // Defaults for a new setting: rasterized, range text type, horizontal scan, size 10,
             // 1-bit rendering, address indexing.

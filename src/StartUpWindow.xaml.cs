@@ -165,8 +165,8 @@ namespace SolriTor
             PathCheckValidation checkValidation = new PathCheckValidation();
             // The caption text of the label is passed so the check can name the field in its
             // prompt; it is also reused in the invalid-path message below.
-            string wrongPath = textBlockSolutionFolder.Text;
-            if (PathCheckAndPromptUp.CheckSuccess != checkValidation.CheckPathValidation(wrongPath, model.SolutionDir, isShowMsg: true))
+            string solutionFolderCaption = textBlockSolutionFolder.Text;
+            if (PathCheckAndPromptUp.CheckSuccess != checkValidation.CheckPathValidation(solutionFolderCaption, model.SolutionDir, isShowMsg: true))
             {
                 return;
             }
@@ -197,7 +197,7 @@ namespace SolriTor
                 }
                 else if (CreateProjectRst.InvalidPath == ret)
                 {
-                    MessageBox.Show("Create fail! The path \"" + model.SolutionDir + "\" is invalid. (" + wrongPath + ")", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show("Create fail! The path \"" + model.SolutionDir + "\" is invalid. (" + solutionFolderCaption + ")", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
                 return;
             }

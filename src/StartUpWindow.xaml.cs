@@ -276,8 +276,8 @@ namespace SolriTor
         {
             this.view = (CollectionView)CollectionViewSource.GetDefaultView(this.lbRecent.ItemsSource);
 
-            var groupDescription1 = new PropertyGroupDescription("Category");
-            this.view.GroupDescriptions.Add(groupDescription1);
+            var groupDescription = new PropertyGroupDescription("Category");
+            this.view.GroupDescriptions.Add(groupDescription);
 
             var sortDescription = new SortDescription("ModifyTime", ListSortDirection.Descending);
             this.view.SortDescriptions.Add(sortDescription);

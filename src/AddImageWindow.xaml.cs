@@ -154,11 +154,11 @@ namespace SolriTor
                             // observable collection and moves the entry to the end of the list.
                             // The entry is matched without letter case, as the file system does; a
                             // file on disk with no entry gets a new one.
-                            var iiinfo = info.ImageFile.Where(s => string.Equals(s.FolderOrImage, destPath, StringComparison.OrdinalIgnoreCase)).FirstOrDefault()
+                            var imageInfo = info.ImageFile.Where(s => string.Equals(s.FolderOrImage, destPath, StringComparison.OrdinalIgnoreCase)).FirstOrDefault()
                                 ?? new ImageResInfo { FolderOrImage = destPath, IsInEditMode = false, IsEditable = false };
-                            info.ImageFile.Remove(iiinfo);
-                            info.ImageFile.Add(iiinfo);
-                            imageFileMgr.AddImage(iiinfo.FolderOrImage, true);
+                            info.ImageFile.Remove(imageInfo);
+                            info.ImageFile.Add(imageInfo);
+                            imageFileMgr.AddImage(imageInfo.FolderOrImage, true);
                         }
                     }
                     else

@@ -284,17 +284,17 @@ namespace SolriTor
         /// </summary>
         private void UpdateFolderName(string oldName, string newName)
         {
-            string path1 = Path.Combine(imageResFolder, oldName);
-            string path2 = Path.Combine(imageResFolder, newName);
-            if (!Directory.Exists(path1))
+            string oldPath = Path.Combine(imageResFolder, oldName);
+            string newPath = Path.Combine(imageResFolder, newName);
+            if (!Directory.Exists(oldPath))
             {
                 return;
             }
-            if (Directory.Exists(path2))
+            if (Directory.Exists(newPath))
             {
                 return;
             }
-            Directory.Move(path1, path2);
+            Directory.Move(oldPath, newPath);
         }
     }
 }

@@ -923,8 +923,8 @@ namespace SolriTor
 
             // A negative result means no tab occupies that cell. After confirmation one is created
             // and selected; otherwise the existing tab is simply selected.
-            int nextIdx_nextIdy = this.TabView.GetTabIndexBtIdxIdy(nextIdx, nextIdy);
-            if (nextIdx_nextIdy < 0)
+            int nextTabIndex = this.TabView.GetTabIndexBtIdxIdy(nextIdx, nextIdy);
+            if (nextTabIndex < 0)
             {
 
                 var msgResult = MessageBox.Show(string.Format("Do you want to create tab (idx:{0:d}, idy:{1:d})", nextIdx, nextIdy), "Information", MessageBoxButton.OKCancel, MessageBoxImage.Asterisk);
@@ -937,7 +937,7 @@ namespace SolriTor
             }
             else
             {
-                this.TabView.SelectedIndex = nextIdx_nextIdy;
+                this.TabView.SelectedIndex = nextTabIndex;
             }
             SelectedObject = (TabView.SelectedItem as DTabViewItem).DataContext;
         }

@@ -280,8 +280,7 @@ namespace SolriTor
 
             // Raised only after the tree is restored or created and the handlers are attached, so
             // listeners see a complete screen.
-            RoutedEventArgs Parameters = new RoutedEventArgs(DesignControl.DesignerRenderCompleteEvent);
-            base.RaiseEvent(Parameters);
+            base.RaiseEvent(new RoutedEventArgs(DesignControl.DesignerRenderCompleteEvent));
 
             sketchWindow.AttachDesigner(this);
             // The screen's own data starts as the selected object.

@@ -494,8 +494,7 @@ namespace SolriTor
                 DUndoRedo.Instance.PushToUndoStack(unredoItem, true);
                 RecordEditState.Instance.Edit();
 
-                bool IsInsertBefore = this.IsInsertBefore(e, item);
-                CommonUtil.WidgetTreeNodeMgr.MoveTreeNode(moveTreeviewNode, newNode, IsInsertBefore);
+                CommonUtil.WidgetTreeNodeMgr.MoveTreeNode(moveTreeviewNode, newNode, IsInsertBefore(e, item));
             }
             else if (e.OriginalSource is TextBlock)
             {

@@ -154,11 +154,11 @@ namespace SolriTor
                             // observable collection and moves the entry to the end of the list.
                             // The entry is matched without letter case, as the file system does; a
                             // file on disk with no entry gets a new one.
-                            var iiinfo = info.ImageFile.Where(s => string.Equals(s.FolderOrImage, destPath, StringComparison.OrdinalIgnoreCase)).FirstOrDefault()
+                            var imageInfo = info.ImageFile.Where(s => string.Equals(s.FolderOrImage, destPath, StringComparison.OrdinalIgnoreCase)).FirstOrDefault()
                                 ?? new ImageResInfo { FolderOrImage = destPath, IsInEditMode = false, IsEditable = false };
-                            info.ImageFile.Remove(iiinfo);
-                            info.ImageFile.Add(iiinfo);
-                            imageFileMgr.AddImage(iiinfo.FolderOrImage, true);
+                            info.ImageFile.Remove(imageInfo);
+                            info.ImageFile.Add(imageInfo);
+                            imageFileMgr.AddImage(imageInfo.FolderOrImage, true);
                         }
                     }
                     else
@@ -284,17 +284,17 @@ namespace SolriTor
         /// </summary>
         private void UpdateFolderName(string oldName, string newName)
         {
-            string path1 = Path.Combine(imageResFolder, oldName);
-            string path2 = Path.Combine(imageResFolder, newName);
-            if (!Directory.Exists(path1))
+            string oldPath = Path.Combine(imageResFolder, oldName);
+            string newPath = Path.Combine(imageResFolder, newName);
+            if (!Directory.Exists(oldPath))
             {
                 return;
             }
-            if (Directory.Exists(path2))
+            if (Directory.Exists(newPath))
             {
                 return;
             }
-            Directory.Move(path1, path2);
+            Directory.Move(oldPath, newPath);
         }
     }
 }

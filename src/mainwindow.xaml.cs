@@ -328,7 +328,7 @@ namespace SolriTor
 
         private void BtnImageConvertSetting_Click(object sender, RoutedEventArgs e)
         {
-            ImageSettingWindow1 dlg = new ImageSettingWindow1(localImgResMgr);
+            ImageSettingListWindow dlg = new ImageSettingListWindow(localImgResMgr);
             dlg.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             dlg.Owner = this;
             isImageSettingWindowOpen = true;
@@ -494,8 +494,7 @@ namespace SolriTor
                 DUndoRedo.Instance.PushToUndoStack(unredoItem, true);
                 RecordEditState.Instance.Edit();
 
-                bool IsInsertBefore = this.IsInsertBefore(e, item);
-                CommonUtil.WidgetTreeNodeMgr.MoveTreeNode(moveTreeviewNode, newNode, IsInsertBefore);
+                CommonUtil.WidgetTreeNodeMgr.MoveTreeNode(moveTreeviewNode, newNode, IsInsertBefore(e, item));
             }
             else if (e.OriginalSource is TextBlock)
             {
@@ -634,7 +633,7 @@ namespace SolriTor
 
         private void ImageConvertSetting_Click(object sender, RoutedEventArgs e)
         {
-            ImageSettingWindow1 dlg = new ImageSettingWindow1(localImgResMgr);
+            ImageSettingListWindow dlg = new ImageSettingListWindow(localImgResMgr);
             dlg.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             dlg.Owner = this;
             isImageSettingWindowOpen = true;

@@ -1,15 +1,9 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using SolriTor.Operation;
 using SolriTor.PRIVEVIOWidget.Model;
-using static System.Windows.FrameworkElement;
-using DW = System.Windows.DragDrop;
-using M = System.Windows.Input.Mouse;
-using MB = System.Windows.Input.MouseButtonEventArgs;
-using MBS = System.Windows.Input.MouseButtonState;
-using ME = System.Windows.Input.MouseEventArgs;
-using DD = System.Windows.DragDropEffects;
 
 namespace SolriTor.ToolBox
 {
@@ -27,30 +21,30 @@ namespace SolriTor.ToolBox
         /// </summary>
         private Point? dragStartPoint = null;
 
+        /// <summary>
+        /// Makes WPF look up the ToolBoxItem style rather than the ContentControl style.
+        /// </summary>
         static ToolBoxItem()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(ToolBoxItem), new FrameworkPropertyMetadata(typeof(ToolBoxItem)));
         }
 
-        /// <summary>
-        /// Makes WPF look up the ToolBoxItem style rather than the ContentControl style.
-        /// </summary>
-        protected override void OnPreviewMouseDown(MB e)
+        protected override void OnPreviewMouseDown(MouseButtonEventArgs e)
         {
             base.OnPreviewMouseDown(e);
-            dragStartPoint = new Point?(e.GetPosition(this));
+            dragStartPoint = e.GetPosition(this);
         }
 
-        protected override void OnMouseMove(ME e)
+        protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
-            if (e.LeftButton != MBS.Pressed)
-                dragStartPoint = new Point?();
+            if (e.LeftButton != MouseButtonState.Pressed)
+                dragStartPoint = null;
 
             if (!dragStartPoint.HasValue)
                 return;
 
-            Point position = e.GetPosition((IInputElement)this);
+            Point position = e.GetPosition(this);
             // The drag starts once the pointer has moved at least the system drag distance on
             // either axis from the press point.
             if (SystemParameters.MinimumHorizontalDragDistance <= Math.Abs(position.X - dragStartPoint.Value.X) || SystemParameters.MinimumVerticalDragDistance <= Math.Abs(position.Y - dragStartPoint.Value.Y))
@@ -94,7 +88,7 @@ namespace SolriTor.ToolBox
                         break;
                 }
 
-                DW.DoDragDrop(this, drag, DD.Copy);
+                DragDrop.DoDragDrop(this, drag, DragDropEffects.Copy);
             }
         }
     }

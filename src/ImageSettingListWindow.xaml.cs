@@ -10,7 +10,7 @@ using SolriTor.UserControls;
 
 namespace SolriTor
 {
-    public partial class ImageSettingWindow1 : Window
+    public partial class ImageSettingListWindow : Window
     {
         /// <summary>
         /// The name manager is seeded from the existing settings in InitImageSettings, so generated
@@ -19,7 +19,7 @@ namespace SolriTor
         private SettingNameMgr imgSetNameMgr = new SettingNameMgr("imageSetting");
         private LocalImageResManager localImgMgr;
         private UISelectableImageConfigManager selectableImageConfigManager = new UISelectableImageConfigManager();
-        public ImageSettingWindow1(LocalImageResManager localImgMgr)
+        public ImageSettingListWindow(LocalImageResManager localImgMgr)
         {
             InitializeComponent();
             this.localImgMgr = localImgMgr;
@@ -35,21 +35,21 @@ namespace SolriTor
                 imgSetNameMgr.AddSetName(imgSetName);
             }
 
-            int num = 0;
+            int index = 0;
             foreach (KeyValuePair<string, ImageConvertSetting> pair in ImageConvertManager.ImageConvertSettingMap)
             {
                 ImageSetting newImgSetting = new ImageSetting(pair.Key, pair.Value);
                 newImgSetting.Margin = new Thickness(0, 0, 0, 10);
                 // The first entry in the map cannot be deleted; this relies on the dictionary's
                 // enumeration order putting the default setting first.
-                if(num == 0)
+                if(index == 0)
                 {
                     newImgSetting.IsRemovableSetting = false;
                 }
                 newImgSetting.DeleteClick += new RoutedEventHandler(ImgSettingControl_DeleteClick);
                 newImgSetting.ImageSettingNameChanged += new RoutedEventHandler(ImgSetting_ImageSettingNameChanged);
                 Stack_ImageSettings.Children.Add(newImgSetting);
-                num++;
+                index++;
             }
             
         }

@@ -93,15 +93,15 @@ namespace SolriTor.Operation
         public void Undo()
         {
             // A null record means nothing is left to undo, and the method returns with no change.
-            object constrol = _helper.Undo();
+            object record = _helper.Undo();
 
-            if (constrol == null)
+            if (record == null)
                 return;
 
             #region Property Modified Undo
-            if (constrol is DPropertyChangedObject)
+            if (record is DPropertyChangedObject)
             {
-                DPropertyChangedObject obj = constrol as DPropertyChangedObject;
+                DPropertyChangedObject obj = record as DPropertyChangedObject;
                 var       findElement = obj.Control as FrameworkElement;
                 var     dataContext = findElement?.DataContext as DesignerItemData;
                 // Captures the current values of the same keys before overwriting them, so redo
@@ -132,9 +132,9 @@ namespace SolriTor.Operation
             #endregion
 
             #region Add/Remove Control UndoRedo
-            else if (constrol is DItemUndoRedoObject)
+            else if (record is DItemUndoRedoObject)
             {
-                DItemUndoRedoObject obj = constrol as DItemUndoRedoObject;
+                DItemUndoRedoObject obj = record as DItemUndoRedoObject;
                 var                parent = obj.ParentControl as IDesignerItem;
                 var                item = obj.CurrentItem as IDesignerItem;
                 // The cast throws if the item is not a FrameworkElement or its DataContext is not
@@ -212,10 +212,10 @@ namespace SolriTor.Operation
             #endregion
 
             #region SelectorItem Add/Remove Undo
-            else if (constrol is DSelectorItemUndoRedoObject)
+            else if (record is DSelectorItemUndoRedoObject)
             {
 
-                DSelectorItemUndoRedoObject obj = (DSelectorItemUndoRedoObject)constrol;
+                DSelectorItemUndoRedoObject obj = (DSelectorItemUndoRedoObject)record;
                 var                      selectorItem = obj.CurrentSelectorItem as DTabViewItem;
                 var                      selector = obj.CurrentSelector as DTabView;
                 var                      parent = obj.SelectorParent as DScreen;
@@ -264,15 +264,15 @@ namespace SolriTor.Operation
         /// </summary>
         public void Redo()
         {
-            var   constrol = _helper.Redo();
+            var   record = _helper.Redo();
 
-            if (constrol == null)
+            if (record == null)
                 return;
 
             #region Property Modified Redo
-            if (constrol is DPropertyChangedObject)
+            if (record is DPropertyChangedObject)
             {
-                DPropertyChangedObject obj = constrol as DPropertyChangedObject;
+                DPropertyChangedObject obj = record as DPropertyChangedObject;
                 FrameworkElement       findElement = obj.Control as FrameworkElement;
                 var dataContext = findElement?.DataContext as DesignerItemData;
                 var pairs = new Dictionary<string, object>();
@@ -301,9 +301,9 @@ namespace SolriTor.Operation
             #endregion
 
             #region Add/Remove Control Redo 
-            else if (constrol is DItemUndoRedoObject)
+            else if (record is DItemUndoRedoObject)
             {
-                DItemUndoRedoObject obj = constrol as DItemUndoRedoObject;
+                DItemUndoRedoObject obj = record as DItemUndoRedoObject;
                 var                 parent = obj.ParentControl as IDesignerItem;
                 var                 item = obj.CurrentItem as IDesignerItem;
                 var                 data = (DesignerItemData)(item as FrameworkElement).DataContext;
@@ -376,9 +376,9 @@ namespace SolriTor.Operation
             #endregion
 
             #region SelectorItem Add/Remove Redo
-            else if (constrol is DSelectorItemUndoRedoObject)
+            else if (record is DSelectorItemUndoRedoObject)
             {
-                DSelectorItemUndoRedoObject obj = (DSelectorItemUndoRedoObject)constrol;
+                DSelectorItemUndoRedoObject obj = (DSelectorItemUndoRedoObject)record;
                 var  selectorItem = obj.CurrentSelectorItem as DTabViewItem;
                 var  selector = obj.CurrentSelector as DTabView;
                 var  parent = obj.SelectorParent as DScreen;

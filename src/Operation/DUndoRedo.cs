@@ -111,12 +111,12 @@ namespace SolriTor.Operation
                 foreach (KeyValuePair<string, object> pair in obj.PropertyNameValuePairs)
                     pairs.Add(pair.Key, dataContext?.GetPropertyValue(pair.Key));
 
-                DPropertyChangedObject undo = new DPropertyChangedObject{
+                DPropertyChangedObject redo = new DPropertyChangedObject{
                     Control = findElement,
                     PropertyNameValuePairs = pairs
                 };
 
-                _helper.PushToRedoStack(undo);
+                _helper.PushToRedoStack(redo);
 
                 // The background trigger is switched off while the values are restored and
                 // switched back on afterwards.

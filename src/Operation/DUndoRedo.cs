@@ -326,11 +326,11 @@ namespace SolriTor.Operation
                     parent.RemoveChildItem(item);
 
                     //Backup treenode previous sibling
-                    WidgetTreeNode obj_widgetTreeNode = item.LogicTreeNode;
-                    WidgetTreeNode obj_widgetTreeNode_PreviousSibling = obj_widgetTreeNode.PreviousSibling;
-                    obj.OldPreviousSibling = obj_widgetTreeNode_PreviousSibling;
+                    WidgetTreeNode childNode = item.LogicTreeNode;
+                    WidgetTreeNode childNodeOldSibling = childNode.PreviousSibling;
+                    obj.OldPreviousSibling = childNodeOldSibling;
 
-                    CommonUtil.WidgetTreeNodeMgr.RemoveChildNode(obj_widgetTreeNode);
+                    CommonUtil.WidgetTreeNodeMgr.RemoveChildNode(childNode);
                     data.RemoveControlName();
                 }
                 #endregion
@@ -443,12 +443,12 @@ namespace SolriTor.Operation
         private void ModifyLayer(IDesignerItem child, IDesignerItem parent ,DItemUndoRedoObject obj)
         {
             WidgetTreeNode    childNode = child.LogicTreeNode;
-            WidgetTreeNode    obj_widgetTreeNode_PreviousSibling = childNode.PreviousSibling;
+            WidgetTreeNode    childNodeOldSibling = childNode.PreviousSibling;
             CommonUtil.WidgetTreeNodeMgr.RemoveChildNode(childNode);
 
             WidgetTreeNode     parentNode = parent.LogicTreeNode;
             CommonUtil.WidgetTreeNodeMgr.InsertNode(parentNode, childNode, obj.OldPreviousSibling);
-            obj.OldPreviousSibling = obj_widgetTreeNode_PreviousSibling;
+            obj.OldPreviousSibling = childNodeOldSibling;
 
             int  nodeIndex = parentNode.ControlLayerIndex;
             for (int i = 0; i < parentNode.ChildNodes.Count; i++)

@@ -177,7 +177,6 @@ namespace SolriTor.Operation
                     WidgetTreeNode   childNode = item.LogicTreeNode;
                     WidgetTreeNode   childNodeOldSibling = childNode.PreviousSibling;
                     IDesignerItem    currentParentItem = item.LogicParentItem;
-                    WidgetTreeNode   currentParentNode = currentParentItem.LogicTreeNode;
                     WidgetTreeNode   parentNode = parent.LogicTreeNode;
                     
                     currentParentItem.RemoveChildItem(item);
@@ -327,8 +326,7 @@ namespace SolriTor.Operation
 
                     //Backup treenode previous sibling
                     WidgetTreeNode childNode = item.LogicTreeNode;
-                    WidgetTreeNode childNodeOldSibling = childNode.PreviousSibling;
-                    obj.OldPreviousSibling = childNodeOldSibling;
+                    obj.OldPreviousSibling = childNode.PreviousSibling;
 
                     CommonUtil.WidgetTreeNodeMgr.RemoveChildNode(childNode);
                     data.RemoveControlName();
@@ -351,7 +349,6 @@ namespace SolriTor.Operation
                     WidgetTreeNode   childNodeOldSibling = childNode.PreviousSibling;
 
                     IDesignerItem    currentParentItem = item.LogicParentItem;
-                    WidgetTreeNode   currentParentNode = currentParentItem.LogicTreeNode;
 
                     currentParentItem.RemoveChildItem(item);
                     CommonUtil.WidgetTreeNodeMgr.RemoveChildNode(item.LogicTreeNode);

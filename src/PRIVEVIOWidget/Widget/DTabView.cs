@@ -230,10 +230,10 @@ namespace SolriTor.PRIVEVIOWidget.Widget
             {
                 if (Container != null)
                 {
-                    int num = Container.Children.IndexOf((UIElement)child);
-                    if (num >= 0)
+                    int index = Container.Children.IndexOf((UIElement)child);
+                    if (index >= 0)
                     {
-                        Container.Children.RemoveAt(num);
+                        Container.Children.RemoveAt(index);
                     }
                 }
                 // A child still waiting for the template leaves the buffered list too.

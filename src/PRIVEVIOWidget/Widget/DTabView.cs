@@ -126,7 +126,7 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         public void SetSelectedItem(DTabViewItem item)
         {
             // A tab that is not a child gives -1, which clears the selection.
-            int child_idx = LogicChildItems.IndexOf((IDesignerItem)item);
+            int child_idx = LogicChildItems.IndexOf(item);
             SelectedIndex = child_idx;
         }
 
@@ -213,8 +213,8 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         {
             if (child is DTabViewItem)
             {
-                int index = LogicChildItems.IndexOf((DTabViewItem)child);
-                LogicChildItems.Remove((DTabViewItem)child);
+                int index = LogicChildItems.IndexOf(child);
+                LogicChildItems.Remove(child);
                 TabItemIndexCollection.Remove((child as DTabViewItem).IndexXY);
                 // After a tab is removed the first remaining tab is selected and marked as the
                 // control selection.

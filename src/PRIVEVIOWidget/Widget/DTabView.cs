@@ -126,8 +126,7 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         public void SetSelectedItem(DTabViewItem item)
         {
             // A tab that is not a child gives -1, which clears the selection.
-            int child_idx = LogicChildItems.IndexOf(item);
-            SelectedIndex = child_idx;
+            SelectedIndex = LogicChildItems.IndexOf(item);
         }
 
         public DTabViewItem GetSelectedItem()
@@ -213,7 +212,6 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         {
             if (child is DTabViewItem)
             {
-                int index = LogicChildItems.IndexOf(child);
                 LogicChildItems.Remove(child);
                 TabItemIndexCollection.Remove((child as DTabViewItem).IndexXY);
                 // After a tab is removed the first remaining tab is selected and marked as the
@@ -738,7 +736,6 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         protected IDesignerItem FindActualContainer(IDesignerItem item)
         {
             WidgetTreeNode parentNode = item.LogicTreeNode.ParentNode;
-            IDesignerItem container = null;
             // Check if the parent node is a actual container.
             if (((IDesignerItem)parentNode.TreeNodeProvider).IsActualContainer)
             {
@@ -747,9 +744,8 @@ namespace SolriTor.PRIVEVIOWidget.Widget
             else
             {
                 // Or find the actual container of the parent node's provider.
-                container = FindActualContainer((IDesignerItem)parentNode.TreeNodeProvider);
+                return FindActualContainer((IDesignerItem)parentNode.TreeNodeProvider);
             }
-            return container;
         }
     }
 

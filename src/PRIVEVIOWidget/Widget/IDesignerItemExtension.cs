@@ -94,7 +94,6 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         public static IDesignerItem FindActualContainer(this IDesignerItem item)
         {
             var parent = item.LogicParentItem; //递归寻找”逻辑树“上的节点
-            IDesignerItem container = null;
 
             if (parent == null)
             {
@@ -105,9 +104,7 @@ namespace SolriTor.PRIVEVIOWidget.Widget
                 return parent;
             }
 
-            container = FindActualContainer(parent);
-           
-            return container;
+            return FindActualContainer(parent);
         }
     }
 }

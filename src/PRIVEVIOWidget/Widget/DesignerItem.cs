@@ -264,12 +264,12 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         /// </summary>
         private static void IsControlSelectedChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            DTabViewItem item2 = (FindSpecificParent(d as IDesignerItem, typeof(DTabViewItem))) as DTabViewItem;
+            DTabViewItem tabViewItem = (FindSpecificParent(d as IDesignerItem, typeof(DTabViewItem))) as DTabViewItem;
 
-            if(item2 != null)
+            if(tabViewItem != null)
             {
                 if((bool)e.NewValue)
-                    item2.HasChildSelected = true;
+                    tabViewItem.HasChildSelected = true;
             }
 
             if ((bool)e.NewValue)

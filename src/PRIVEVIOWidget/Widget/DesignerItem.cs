@@ -202,8 +202,8 @@ namespace SolriTor.PRIVEVIOWidget.Widget
                 if (dData != null)
                 {
                     // The stored value must be a boxed double or this unboxing throws.
-                    double xIndex = (double)dData.GetPropertyValue("x");
-                    double xValue = (e.Key == Key.Left) ? xIndex - 1 : xIndex + 1;
+                    double x = (double)dData.GetPropertyValue("x");
+                    double xValue = (e.Key == Key.Left) ? x - 1 : x + 1;
 
                     dData.SetPropertyValue("x", xValue);
                     e.Handled = true;
@@ -214,8 +214,8 @@ namespace SolriTor.PRIVEVIOWidget.Widget
                 SizableItemData dData = this.DataContext as SizableItemData;
                 if (dData != null)
                 {
-                    double yIndex = (double)dData.GetPropertyValue("y");
-                    double yValue = (e.Key == Key.Up) ? yIndex - 1 : yIndex + 1;
+                    double y = (double)dData.GetPropertyValue("y");
+                    double yValue = (e.Key == Key.Up) ? y - 1 : y + 1;
 
                     dData.SetPropertyValue("y", yValue);
                     e.Handled = true;

@@ -206,7 +206,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
         {
             foreach(WidgetTreeNode controlNode in controlNodes)
             {
-                Type controlType = (Type)controlNode.WidgetType;
+                Type controlType = controlNode.WidgetType;
                 DesignerItemData data = (DesignerItemData)controlNode.NodeData;
                 XmlElement newControlNode = document.CreateElement(controlXmlTag);
                 // Throws KeyNotFoundException for a widget type missing from dictControlTypeStr.
@@ -318,13 +318,13 @@ namespace SolriTor.PRIVEVIOWidget.Model
             StringBuilder strBuilder = new StringBuilder();
             if (propertyData.geometryData != null)
             {
-                string geometryDataStr = XmlSerializeHelper.XmlSerializeExt<PropertyGeometryData>(propertyData.geometryData as PropertyGeometryData);
+                string geometryDataStr = XmlSerializeHelper.XmlSerializeExt<PropertyGeometryData>(propertyData.geometryData);
                 strBuilder.Append(geometryDataStr);
             }
 
             if (propertyData.textData != null)
             {
-                string textDataStr = XmlSerializeHelper.XmlSerializeExt<PropertyTextData>(propertyData.textData as PropertyTextData);
+                string textDataStr = XmlSerializeHelper.XmlSerializeExt<PropertyTextData>(propertyData.textData);
                 strBuilder.Append(textDataStr);
             }
 

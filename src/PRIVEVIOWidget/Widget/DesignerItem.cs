@@ -191,7 +191,7 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         /// </summary>
         protected override void OnPreviewKeyDown(KeyEventArgs e)
         {
-            if (((IDesignerItem)this).IsControlSelected == false)
+            if (IsControlSelected == false)
             {
                 return;
             }

@@ -96,8 +96,8 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         {
             this.DataContext = data;
             
-            DScreenData dScreenDdata = this.DataContext as DScreenData;
-            dScreenDdata?.SetBackgroudTrigger(true);
+            DScreenData screenData = this.DataContext as DScreenData;
+            screenData?.SetBackgroudTrigger(true);
         }
         #region method
 

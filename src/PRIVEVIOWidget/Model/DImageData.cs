@@ -20,8 +20,8 @@ namespace SolriTor.PRIVEVIOWidget.Model
                 // The second argument is true only when the new value is a bitmap whose file
                 // exists on disk and the change is background-triggered. A null or non-bitmap
                 // value gives a null path, and File.Exists(null) returns false.
-                var exitFile = File.Exists((value as System.Windows.Media.Imaging.BitmapImage)?.UriSource.LocalPath);
-                RaiseBeforePropertyChanged("file", exitFile && isBackgroundTrigger);
+                var fileExists = File.Exists((value as System.Windows.Media.Imaging.BitmapImage)?.UriSource.LocalPath);
+                RaiseBeforePropertyChanged("file", fileExists && isBackgroundTrigger);
                 image = value;
                 RaisePropertyChanged("file");
             }

@@ -143,10 +143,10 @@ namespace SolriTor.PRIVEVIOWidget.Model
             {
                 // The background flag is turned off so the clear is reported as a non-background
                 // change. It is then put back so later edits keep the caller's setting.
-                var temp = isBackgroundTrigger;
+                var wasBackgroundTrigger = isBackgroundTrigger;
                 isBackgroundTrigger = false;
                 file = null;
-                isBackgroundTrigger = temp;
+                isBackgroundTrigger = wasBackgroundTrigger;
             }
         }
     }

@@ -177,8 +177,8 @@ namespace SolriTor.PRIVEVIOWidget.Model
                 StringBuilder strBuilder = new StringBuilder();
                 // Picks singular or plural wording, e.g. one path gives "image file doesn't
                 // exist".
-                string temp = size > 1 ? "s don't" : " doesn't";
-                strBuilder.Append("Warning! The following image file" + temp +" exist:");
+                string wording = size > 1 ? "s don't" : " doesn't";
+                strBuilder.Append("Warning! The following image file" + wording +" exist:");
                 strBuilder.AppendLine();
 
                 for (int i = 0; i < size; i++)

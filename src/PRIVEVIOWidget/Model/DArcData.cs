@@ -88,7 +88,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
 
         public DArcData(string name)
         {
-            IndicatorDesignerName(name);
+            AssignDesignerName(name);
         }
 
         /// <summary>

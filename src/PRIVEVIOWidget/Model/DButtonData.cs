@@ -44,7 +44,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
 
         public DButtonData(string name)
         {
-            IndicatorDesignerName(name);
+            AssignDesignerName(name);
         }
 
         /// <summary>

@@ -78,7 +78,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
 
         public DImageData(string name)
         {
-            IndicatorDesignerName(name);
+            AssignDesignerName(name);
         }
 
         /// <summary>

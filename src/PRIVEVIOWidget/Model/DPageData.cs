@@ -12,7 +12,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
 
         public DPageData(string name)
         {
-            IndicatorDesignerName(name);
+            AssignDesignerName(name);
         }
     }
 }

@@ -27,7 +27,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
 
         public DScreenData(string name)
         {
-            IndicatorDesignerName(name);
+            AssignDesignerName(name);
         }
 
         public void ModifyWidth(int width)

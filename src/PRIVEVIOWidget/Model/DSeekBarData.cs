@@ -29,7 +29,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
 
         public DSeekBarData(string name)
         {
-            IndicatorDesignerName(name);
+            AssignDesignerName(name);
         }
 
         public override PropertyData ConstructPropertyData()

@@ -44,7 +44,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
 
         public DSwitchData(string name)
         {
-            IndicatorDesignerName(name);
+            AssignDesignerName(name);
         }
 
         /// <summary>

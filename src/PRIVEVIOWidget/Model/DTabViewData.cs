@@ -41,7 +41,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
         {
             WidgetPropertyUtil.AddHideAttriute(this, "transition", PropertyCategory.PropertyTransitionMode);
 
-            IndicatorDesignerName(name);
+            AssignDesignerName(name);
         }
 
         /// <summary>

@@ -43,7 +43,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
 
         public DTabViewItemData(string name)
         {
-            IndicatorDesignerName(name);
+            AssignDesignerName(name);
         }
 
         /// <summary>

@@ -45,7 +45,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
 
         public DTextData(string name)
         {
-            IndicatorDesignerName(name);
+            AssignDesignerName(name);
         }
 
         public override PropertyData ConstructPropertyData()

@@ -85,7 +85,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
         /// <summary>
         /// Takes the given name, as saved in the .rtkui file.
         /// </summary>
-        public void IndicatorDesignerName(string designerName)
+        public void AssignDesignerName(string designerName)
         {
             Name = designerName;
             DNameMgr.Instance.AddName(designerName);

@@ -59,10 +59,10 @@ namespace SolriTor.PRIVEVIOWidget.Widget
                             max = z;
                         }
                     }
-                    int zz = Panel.GetZIndex(item as System.Windows.UIElement);
-                    if (zz > max)
+                    int ownZ = Panel.GetZIndex(item as System.Windows.UIElement);
+                    if (ownZ > max)
                     {
-                        max = zz;
+                        max = ownZ;
                     }
                 }
             }

@@ -34,12 +34,12 @@ namespace SolriTor.Operation
         /// </summary>
         private static void ShowDecoratorProperty_Changed(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            BaseDecorator dc = (BaseDecorator)d;
+            BaseDecorator decorator = (BaseDecorator)d;
 
             if ((bool)e.NewValue)
-                dc.ShowAdorner();
+                decorator.ShowAdorner();
             else
-                dc.HideAdorner();
+                decorator.HideAdorner();
         }
 
         //显示装饰器

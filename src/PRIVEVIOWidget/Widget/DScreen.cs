@@ -394,7 +394,7 @@ namespace SolriTor.PRIVEVIOWidget.Widget
                                 e.Handled = true;
                                 return;
                             }
-                            DTabViewData data = new DTabViewData(){};
+                            DTabViewData data = new DTabViewData();
                             DTabView item = new DTabView();
                             item.Background = new SolidColorBrush(Colors.AliceBlue); 
                             item.AttachDataContext(data);

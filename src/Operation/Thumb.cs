@@ -62,7 +62,7 @@ namespace SolriTor.Operation
 
         /// <summary>
         /// 拖拽增量事件
-        /// </summary>s
+        /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
         private void DragThumb_DragDelta(object sender, DragDeltaEventArgs e)

@@ -93,15 +93,15 @@ namespace SolriTor.Operation
         public void Undo()
         {
             // A null record means nothing is left to undo, and the method returns with no change.
-            object constrol = _helper.Undo();
+            object record = _helper.Undo();
 
-            if (constrol == null)
+            if (record == null)
                 return;
 
             #region Property Modified Undo
-            if (constrol is DPropertyChangedObject)
+            if (record is DPropertyChangedObject)
             {
-                DPropertyChangedObject obj = constrol as DPropertyChangedObject;
+                DPropertyChangedObject obj = record as DPropertyChangedObject;
                 var       findElement = obj.Control as FrameworkElement;
                 var     dataContext = findElement?.DataContext as DesignerItemData;
                 // Captures the current values of the same keys before overwriting them, so redo
@@ -111,12 +111,12 @@ namespace SolriTor.Operation
                 foreach (KeyValuePair<string, object> pair in obj.PropertyNameValuePairs)
                     pairs.Add(pair.Key, dataContext?.GetPropertyValue(pair.Key));
 
-                DPropertyChangedObject undo = new DPropertyChangedObject{
+                DPropertyChangedObject redo = new DPropertyChangedObject{
                     Control = findElement,
                     PropertyNameValuePairs = pairs
                 };
 
-                _helper.PushToRedoStack(undo);
+                _helper.PushToRedoStack(redo);
 
                 // The background trigger is switched off while the values are restored and
                 // switched back on afterwards.
@@ -132,9 +132,9 @@ namespace SolriTor.Operation
             #endregion
 
             #region Add/Remove Control UndoRedo
-            else if (constrol is DItemUndoRedoObject)
+            else if (record is DItemUndoRedoObject)
             {
-                DItemUndoRedoObject obj = constrol as DItemUndoRedoObject;
+                DItemUndoRedoObject obj = record as DItemUndoRedoObject;
                 var                parent = obj.ParentControl as IDesignerItem;
                 var                item = obj.CurrentItem as IDesignerItem;
                 // The cast throws if the item is not a FrameworkElement or its DataContext is not
@@ -177,7 +177,6 @@ namespace SolriTor.Operation
                     WidgetTreeNode   childNode = item.LogicTreeNode;
                     WidgetTreeNode   childNodeOldSibling = childNode.PreviousSibling;
                     IDesignerItem    currentParentItem = item.LogicParentItem;
-                    WidgetTreeNode   currentParentNode = currentParentItem.LogicTreeNode;
                     WidgetTreeNode   parentNode = parent.LogicTreeNode;
                     
                     currentParentItem.RemoveChildItem(item);
@@ -212,10 +211,10 @@ namespace SolriTor.Operation
             #endregion
 
             #region SelectorItem Add/Remove Undo
-            else if (constrol is DSelectorItemUndoRedoObject)
+            else if (record is DSelectorItemUndoRedoObject)
             {
 
-                DSelectorItemUndoRedoObject obj = (DSelectorItemUndoRedoObject)constrol;
+                DSelectorItemUndoRedoObject obj = (DSelectorItemUndoRedoObject)record;
                 var                      selectorItem = obj.CurrentSelectorItem as DTabViewItem;
                 var                      selector = obj.CurrentSelector as DTabView;
                 var                      parent = obj.SelectorParent as DScreen;
@@ -264,15 +263,15 @@ namespace SolriTor.Operation
         /// </summary>
         public void Redo()
         {
-            var   constrol = _helper.Redo();
+            var   record = _helper.Redo();
 
-            if (constrol == null)
+            if (record == null)
                 return;
 
             #region Property Modified Redo
-            if (constrol is DPropertyChangedObject)
+            if (record is DPropertyChangedObject)
             {
-                DPropertyChangedObject obj = constrol as DPropertyChangedObject;
+                DPropertyChangedObject obj = record as DPropertyChangedObject;
                 FrameworkElement       findElement = obj.Control as FrameworkElement;
                 var dataContext = findElement?.DataContext as DesignerItemData;
                 var pairs = new Dictionary<string, object>();
@@ -301,9 +300,9 @@ namespace SolriTor.Operation
             #endregion
 
             #region Add/Remove Control Redo 
-            else if (constrol is DItemUndoRedoObject)
+            else if (record is DItemUndoRedoObject)
             {
-                DItemUndoRedoObject obj = constrol as DItemUndoRedoObject;
+                DItemUndoRedoObject obj = record as DItemUndoRedoObject;
                 var                 parent = obj.ParentControl as IDesignerItem;
                 var                 item = obj.CurrentItem as IDesignerItem;
                 var                 data = (DesignerItemData)(item as FrameworkElement).DataContext;
@@ -326,11 +325,10 @@ namespace SolriTor.Operation
                     parent.RemoveChildItem(item);
 
                     //Backup treenode previous sibling
-                    WidgetTreeNode obj_widgetTreeNode = item.LogicTreeNode;
-                    WidgetTreeNode obj_widgetTreeNode_PreviousSibling = obj_widgetTreeNode.PreviousSibling;
-                    obj.OldPreviousSibling = obj_widgetTreeNode_PreviousSibling;
+                    WidgetTreeNode childNode = item.LogicTreeNode;
+                    obj.OldPreviousSibling = childNode.PreviousSibling;
 
-                    CommonUtil.WidgetTreeNodeMgr.RemoveChildNode(obj_widgetTreeNode);
+                    CommonUtil.WidgetTreeNodeMgr.RemoveChildNode(childNode);
                     data.RemoveControlName();
                 }
                 #endregion
@@ -351,7 +349,6 @@ namespace SolriTor.Operation
                     WidgetTreeNode   childNodeOldSibling = childNode.PreviousSibling;
 
                     IDesignerItem    currentParentItem = item.LogicParentItem;
-                    WidgetTreeNode   currentParentNode = currentParentItem.LogicTreeNode;
 
                     currentParentItem.RemoveChildItem(item);
                     CommonUtil.WidgetTreeNodeMgr.RemoveChildNode(item.LogicTreeNode);
@@ -376,9 +373,9 @@ namespace SolriTor.Operation
             #endregion
 
             #region SelectorItem Add/Remove Redo
-            else if (constrol is DSelectorItemUndoRedoObject)
+            else if (record is DSelectorItemUndoRedoObject)
             {
-                DSelectorItemUndoRedoObject obj = (DSelectorItemUndoRedoObject)constrol;
+                DSelectorItemUndoRedoObject obj = (DSelectorItemUndoRedoObject)record;
                 var  selectorItem = obj.CurrentSelectorItem as DTabViewItem;
                 var  selector = obj.CurrentSelector as DTabView;
                 var  parent = obj.SelectorParent as DScreen;
@@ -443,12 +440,12 @@ namespace SolriTor.Operation
         private void ModifyLayer(IDesignerItem child, IDesignerItem parent ,DItemUndoRedoObject obj)
         {
             WidgetTreeNode    childNode = child.LogicTreeNode;
-            WidgetTreeNode    obj_widgetTreeNode_PreviousSibling = childNode.PreviousSibling;
+            WidgetTreeNode    childNodeOldSibling = childNode.PreviousSibling;
             CommonUtil.WidgetTreeNodeMgr.RemoveChildNode(childNode);
 
             WidgetTreeNode     parentNode = parent.LogicTreeNode;
             CommonUtil.WidgetTreeNodeMgr.InsertNode(parentNode, childNode, obj.OldPreviousSibling);
-            obj.OldPreviousSibling = obj_widgetTreeNode_PreviousSibling;
+            obj.OldPreviousSibling = childNodeOldSibling;
 
             int  nodeIndex = parentNode.ControlLayerIndex;
             for (int i = 0; i < parentNode.ChildNodes.Count; i++)

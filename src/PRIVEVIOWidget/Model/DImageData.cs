@@ -20,8 +20,8 @@ namespace SolriTor.PRIVEVIOWidget.Model
                 // The second argument is true only when the new value is a bitmap whose file
                 // exists on disk and the change is background-triggered. A null or non-bitmap
                 // value gives a null path, and File.Exists(null) returns false.
-                var exitFile = File.Exists((value as System.Windows.Media.Imaging.BitmapImage)?.UriSource.LocalPath);
-                RaiseBeforePropertyChanged("file", exitFile && isBackgroundTrigger);
+                var fileExists = File.Exists((value as System.Windows.Media.Imaging.BitmapImage)?.UriSource.LocalPath);
+                RaiseBeforePropertyChanged("file", fileExists && isBackgroundTrigger);
                 image = value;
                 RaisePropertyChanged("file");
             }
@@ -78,7 +78,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
 
         public DImageData(string name)
         {
-            IndicatorDesignerName(name);
+            AssignDesignerName(name);
         }
 
         /// <summary>
@@ -143,10 +143,10 @@ namespace SolriTor.PRIVEVIOWidget.Model
             {
                 // The background flag is turned off so the clear is reported as a non-background
                 // change. It is then put back so later edits keep the caller's setting.
-                var temp = isBackgroundTrigger;
+                var wasBackgroundTrigger = isBackgroundTrigger;
                 isBackgroundTrigger = false;
                 file = null;
-                isBackgroundTrigger = temp;
+                isBackgroundTrigger = wasBackgroundTrigger;
             }
         }
     }

@@ -177,8 +177,8 @@ namespace SolriTor.PRIVEVIOWidget.Model
                 StringBuilder strBuilder = new StringBuilder();
                 // Picks singular or plural wording, e.g. one path gives "image file doesn't
                 // exist".
-                string temp = size > 1 ? "s don't" : " doesn't";
-                strBuilder.Append("Warning! The following image file" + temp +" exist:");
+                string wording = size > 1 ? "s don't" : " doesn't";
+                strBuilder.Append("Warning! The following image file" + wording +" exist:");
                 strBuilder.AppendLine();
 
                 for (int i = 0; i < size; i++)
@@ -206,7 +206,7 @@ namespace SolriTor.PRIVEVIOWidget.Model
         {
             foreach(WidgetTreeNode controlNode in controlNodes)
             {
-                Type controlType = (Type)controlNode.WidgetType;
+                Type controlType = controlNode.WidgetType;
                 DesignerItemData data = (DesignerItemData)controlNode.NodeData;
                 XmlElement newControlNode = document.CreateElement(controlXmlTag);
                 // Throws KeyNotFoundException for a widget type missing from dictControlTypeStr.
@@ -318,13 +318,13 @@ namespace SolriTor.PRIVEVIOWidget.Model
             StringBuilder strBuilder = new StringBuilder();
             if (propertyData.geometryData != null)
             {
-                string geometryDataStr = XmlSerializeHelper.XmlSerializeExt<PropertyGeometryData>(propertyData.geometryData as PropertyGeometryData);
+                string geometryDataStr = XmlSerializeHelper.XmlSerializeExt<PropertyGeometryData>(propertyData.geometryData);
                 strBuilder.Append(geometryDataStr);
             }
 
             if (propertyData.textData != null)
             {
-                string textDataStr = XmlSerializeHelper.XmlSerializeExt<PropertyTextData>(propertyData.textData as PropertyTextData);
+                string textDataStr = XmlSerializeHelper.XmlSerializeExt<PropertyTextData>(propertyData.textData);
                 strBuilder.Append(textDataStr);
             }
 

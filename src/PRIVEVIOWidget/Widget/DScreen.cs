@@ -96,8 +96,8 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         {
             this.DataContext = data;
             
-            DScreenData dScreenDdata = this.DataContext as DScreenData;
-            dScreenDdata?.SetBackgroudTrigger(true);
+            DScreenData screenData = this.DataContext as DScreenData;
+            screenData?.SetBackgroudTrigger(true);
         }
         #region method
 
@@ -394,7 +394,7 @@ namespace SolriTor.PRIVEVIOWidget.Widget
                                 e.Handled = true;
                                 return;
                             }
-                            DTabViewData data = new DTabViewData(){};
+                            DTabViewData data = new DTabViewData();
                             DTabView item = new DTabView();
                             item.Background = new SolidColorBrush(Colors.AliceBlue); 
                             item.AttachDataContext(data);

@@ -59,10 +59,10 @@ namespace SolriTor.PRIVEVIOWidget.Widget
                             max = z;
                         }
                     }
-                    int zz = Panel.GetZIndex(item as System.Windows.UIElement);
-                    if (zz > max)
+                    int ownZ = Panel.GetZIndex(item as System.Windows.UIElement);
+                    if (ownZ > max)
                     {
-                        max = zz;
+                        max = ownZ;
                     }
                 }
             }
@@ -94,7 +94,6 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         public static IDesignerItem FindActualContainer(this IDesignerItem item)
         {
             var parent = item.LogicParentItem; //递归寻找”逻辑树“上的节点
-            IDesignerItem container = null;
 
             if (parent == null)
             {
@@ -105,9 +104,7 @@ namespace SolriTor.PRIVEVIOWidget.Widget
                 return parent;
             }
 
-            container = FindActualContainer(parent);
-           
-            return container;
+            return FindActualContainer(parent);
         }
     }
 }

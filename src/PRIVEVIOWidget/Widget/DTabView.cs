@@ -126,8 +126,7 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         public void SetSelectedItem(DTabViewItem item)
         {
             // A tab that is not a child gives -1, which clears the selection.
-            int child_idx = LogicChildItems.IndexOf((IDesignerItem)item);
-            SelectedIndex = child_idx;
+            SelectedIndex = LogicChildItems.IndexOf(item);
         }
 
         public DTabViewItem GetSelectedItem()
@@ -213,8 +212,7 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         {
             if (child is DTabViewItem)
             {
-                int index = LogicChildItems.IndexOf((DTabViewItem)child);
-                LogicChildItems.Remove((DTabViewItem)child);
+                LogicChildItems.Remove(child);
                 TabItemIndexCollection.Remove((child as DTabViewItem).IndexXY);
                 // After a tab is removed the first remaining tab is selected and marked as the
                 // control selection.
@@ -230,10 +228,10 @@ namespace SolriTor.PRIVEVIOWidget.Widget
             {
                 if (Container != null)
                 {
-                    int num = Container.Children.IndexOf((UIElement)child);
-                    if (num >= 0)
+                    int index = Container.Children.IndexOf((UIElement)child);
+                    if (index >= 0)
                     {
-                        Container.Children.RemoveAt(num);
+                        Container.Children.RemoveAt(index);
                     }
                 }
                 // A child still waiting for the template leaves the buffered list too.
@@ -738,7 +736,6 @@ namespace SolriTor.PRIVEVIOWidget.Widget
         protected IDesignerItem FindActualContainer(IDesignerItem item)
         {
             WidgetTreeNode parentNode = item.LogicTreeNode.ParentNode;
-            IDesignerItem container = null;
             // Check if the parent node is a actual container.
             if (((IDesignerItem)parentNode.TreeNodeProvider).IsActualContainer)
             {
@@ -747,9 +744,8 @@ namespace SolriTor.PRIVEVIOWidget.Widget
             else
             {
                 // Or find the actual container of the parent node's provider.
-                container = FindActualContainer((IDesignerItem)parentNode.TreeNodeProvider);
+                return FindActualContainer((IDesignerItem)parentNode.TreeNodeProvider);
             }
-            return container;
         }
     }
 

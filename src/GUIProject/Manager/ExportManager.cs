@@ -248,8 +248,8 @@ namespace SolriTor.GUIProject.Manager
                         convertTaskNodes[index % 3].ConvertTask = Task.Factory.StartNew(() =>
                         {
                             ImageConvertSetting setting = QueryImageConvertSetting(file);
-                            // The flag is set on the object returned by QueryImageConvertSetting,
-                            // which can be the shared DefaultSetting instance.
+                            // ImageConvertSetting is a struct, so the flag is set on this task's
+                            // copy and the shared DefaultSetting stays as it is.
                             setting.colorHeadFlag = true;
                             return ImageConvertManager.ImageConvert(file, outputFile, setting);
                         });

@@ -94,8 +94,8 @@ namespace SolriTor
             {
                 var selectedProjectFile = dialog.FileName;
                 // load project model to get project type
-                ProjectXmlModel projectXm = ProjectManager.LoadProjectModel(selectedProjectFile);
-                if (projectXm == null)
+                ProjectXmlModel projectModel = ProjectManager.LoadProjectModel(selectedProjectFile);
+                if (projectModel == null)
                 {
                     MessageBox.Show("Broken project file: " + selectedProjectFile, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                     return;
@@ -103,7 +103,7 @@ namespace SolriTor
 
                 // Only RTL8763E projects may open while the saved No .xml Mode is on; other chip
                 // types are rejected before any data file is loaded.
-                if (projectXm.chipType != (int)PartNumber.RTL8763E && AppConfigManager.AppCfgData.IsNoXmlMode)
+                if (projectModel.chipType != (int)PartNumber.RTL8763E && AppConfigManager.AppCfgData.IsNoXmlMode)
                 {
                     MessageBox.Show("The project doesn't support \"No .xml Mode\"", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                     return;
@@ -298,8 +298,8 @@ namespace SolriTor
             if (historyManager.CheckIfProjectExist(projectPath))
             {
                 // 1. check validation by loading project model to get project type
-                ProjectXmlModel projectXm = ProjectManager.LoadProjectModel(projectPath);
-                if (projectXm == null)
+                ProjectXmlModel projectModel = ProjectManager.LoadProjectModel(projectPath);
+                if (projectModel == null)
                 {
                     MessageBox.Show("Broken project file: " + projectPath, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                     return;
